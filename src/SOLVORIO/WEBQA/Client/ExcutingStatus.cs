@@ -1,0 +1,7 @@
+namespace SOLVORIO.WEBQA.Client
+{
+    public class ExcutingStatus
+    { 
+        public object CheckProgress { get; set; }
+    }
+}

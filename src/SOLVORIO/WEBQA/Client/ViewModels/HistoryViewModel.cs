@@ -1,0 +1,6 @@
+namespace SOLVORIO.WEBQA.Client.ViewModels
+{
+    public class HistoryViewModel : ViewModelBase
+    {
+    }
+}
