@@ -410,18 +410,19 @@ namespace DORVETOR
             StartBtn.Visibility = Visibility.Visible;
             if (!AppServiceProxy.IsRuning)
             {
-                // Indices 0 to 5 must stay in the order of the SingleView tabs; any other index
+                // Indices 0 to 5 follow the order of the SingleView tabs, as SingleView maps them:
+                // uniformity, colour space, GSDF, sensors, vision, brightness. Any other index
                 // leaves the action unchanged.
                 switch (_singleView.SingleTab.SelectedIndex)
                 {
                     case 0:
                         {
-                            CurrentActionType = (ActionType.CheckSensors);
+                            CurrentActionType = (ActionType.CheckUniformity);
                         }
                         break;
                     case 1:
                         {
-                            CurrentActionType = (ActionType.CheckBrightness);
+                            CurrentActionType = (ActionType.CheckColorSpace);
                         }
                         break;
                     case 2:
@@ -431,17 +432,17 @@ namespace DORVETOR
                         break;
                     case 3:
                         {
-                            CurrentActionType = (ActionType.CheckColorSpace);
+                            CurrentActionType = (ActionType.CheckSensors);
                         }
                         break;
                     case 4:
                         {
-                            CurrentActionType = (ActionType.CheckUniformity);
+                            CurrentActionType = (ActionType.CheckVision);
                         }
                         break;
                     case 5:
                         {
-                            CurrentActionType = (ActionType.CheckVision);
+                            CurrentActionType = (ActionType.CheckBrightness);
                         }
                         break;
                     default:
@@ -452,12 +453,12 @@ namespace DORVETOR
             {
                 case 0:
                     {
-                        _currentActionTypeIgnoryIsRuning = ActionType.CheckSensors;
+                        _currentActionTypeIgnoryIsRuning = ActionType.CheckUniformity;
                     }
                     break;
                 case 1:
                     {
-                        _currentActionTypeIgnoryIsRuning = ActionType.CheckBrightness;
+                        _currentActionTypeIgnoryIsRuning = ActionType.CheckColorSpace;
                     }
                     break;
                 case 2:
@@ -467,17 +468,17 @@ namespace DORVETOR
                     break;
                 case 3:
                     {
-                        _currentActionTypeIgnoryIsRuning = ActionType.CheckColorSpace;
+                        _currentActionTypeIgnoryIsRuning = ActionType.CheckSensors;
                     }
                     break;
                 case 4:
                     {
-                        _currentActionTypeIgnoryIsRuning = ActionType.CheckUniformity;
+                        _currentActionTypeIgnoryIsRuning = ActionType.CheckVision;
                     }
                     break;
                 case 5:
                     {
-                        _currentActionTypeIgnoryIsRuning = ActionType.CheckVision;
+                        _currentActionTypeIgnoryIsRuning = ActionType.CheckBrightness;
                     }
                     break;
                 default:
@@ -1630,8 +1631,9 @@ namespace DORVETOR
                             if (!AppServiceProxy.IsRuning && hasMonitor)
                             {
                                 // Only sensors, brightness, GSDF and one-key run navigate to their
-                                // page and tab. Other scheduled types start without changing the
-                                // page.
+                                // page and tab; the tab indices follow the SingleView tab order
+                                // (2 GSDF, 3 sensors, 5 brightness). Other scheduled types start
+                                // without changing the page.
                                 switch (ActionType)
                                 {
                                     case ActionType.CheckSensors:
@@ -1643,7 +1645,7 @@ namespace DORVETOR
                                             SettingsBtn.IsChecked = false;
                                             ScheduleByn.IsChecked = false;
                                             StartBtn.Visibility = Visibility.Visible;
-                                            _singleView.SingleTab.SelectedIndex = 0;
+                                            _singleView.SingleTab.SelectedIndex = 3;
                                         }
                                         break;
                                     case ActionType.CheckBrightness:
@@ -1655,7 +1657,7 @@ namespace DORVETOR
                                             SettingsBtn.IsChecked = false;
                                             ScheduleByn.IsChecked = false;
                                             StartBtn.Visibility = Visibility.Visible;
-                                            _singleView.SingleTab.SelectedIndex = 1;
+                                            _singleView.SingleTab.SelectedIndex = 5;
                                         }
                                         break;
                                     case ActionType.CheckGsdf:
@@ -1828,7 +1830,7 @@ namespace DORVETOR
                             }
                             if (isChecking && checkTask != null)
                             {
-                                this.DoCheckWhenScheduleWorking(checkTask.ScheduleType);
+                                this.DoCheckWhenScheduleWorking((ActionType)checkTask.ScheduleType);
                             }
                             // Sixty one-second waits space the passes. IsRuning is checked after
                             // each wait, so stopping takes at most about a second. A pass that

@@ -197,15 +197,11 @@ namespace DORVETOR.ViewModels
             }
         }
         
-        /// <summary>
-        /// The notification raised here is "CurrentLocation", not this property's name, so a
-        /// binding to CheckUniformityCurrentLocation receives no update from this setter.
-        /// </summary>
         public string CheckUniformityCurrentLocation
         {
             get { return checkUniformityCurrentLocation; }
             set { checkUniformityCurrentLocation = value;
-                NotifyPropertyChanged("CurrentLocation");
+                NotifyPropertyChanged("CheckUniformityCurrentLocation");
             }
         }
         public string CheckUniformityResult{

@@ -54,9 +54,9 @@ namespace DORVETOR.ViewModels.ScheduleTask
             // StartTime on the model is a string, so the time is formatted with the current
             // culture at construction; the three tasks start now, one day ahead and one day back
             // to show each schedule type against a current, future and past start.
-            scheduleTasks.Add(new SOLVORIO.WEBQA.Client.Models.ScheduleTask() { Name = "Time", ScheduleType = SOLVORIO.WEBQA.Client.Models.ScheduleType.KeepFixed, Frequency = SOLVORIO.WEBQA.Client.Models.ScheduleFrequencyEnum.Everywhour,StartTime=DateTime.Now.ToString() });
-            scheduleTasks.Add(new SOLVORIO.WEBQA.Client.Models.ScheduleTask() { Name = "Time",ScheduleType = SOLVORIO.WEBQA.Client.Models.ScheduleType.KeepIfIncomplete,Frequency= SOLVORIO.WEBQA.Client.Models.ScheduleFrequencyEnum.Everyday,StartTime=DateTime.Now.AddDays(1).ToString() }); 
-            scheduleTasks.Add(new SOLVORIO.WEBQA.Client.Models.ScheduleTask() { Name = "Time", ScheduleType = SOLVORIO.WEBQA.Client.Models.ScheduleType.IgnoreIfLate, Frequency = SOLVORIO.WEBQA.Client.Models.ScheduleFrequencyEnum.Everyday,StartTime=DateTime.Now.AddDays(-1).ToString() }); 
+            scheduleTasks.Add(new SOLVORIO.WEBQA.Client.Models.ScheduleTask() { Name = "Time", ScheduleType = SOLVORIO.WEBQA.Client.Models.ScheduleType.CheckBrightness, Frequency = SOLVORIO.WEBQA.Client.Models.ScheduleFrequencyEnum.EveryDay,StartTime=DateTime.Now.ToString() });
+            scheduleTasks.Add(new SOLVORIO.WEBQA.Client.Models.ScheduleTask() { Name = "Time",ScheduleType = SOLVORIO.WEBQA.Client.Models.ScheduleType.CheckGsdf,Frequency= SOLVORIO.WEBQA.Client.Models.ScheduleFrequencyEnum.EveryDay,StartTime=DateTime.Now.AddDays(1).ToString() }); 
+            scheduleTasks.Add(new SOLVORIO.WEBQA.Client.Models.ScheduleTask() { Name = "Time", ScheduleType = SOLVORIO.WEBQA.Client.Models.ScheduleType.CheckSensors, Frequency = SOLVORIO.WEBQA.Client.Models.ScheduleFrequencyEnum.EveryDay,StartTime=DateTime.Now.AddDays(-1).ToString() }); 
 
         }
         public ObservableCollection<global::SOLVORIO.WEBQA.Client.Models.ScheduleTask> ScheduleTasks { 

@@ -268,7 +268,7 @@ namespace SOLVORIO.WEBQA.Client
                 };
                 s.CheckGsdfAppService.CheckResultsChanged += (sender, checkProgress) =>
                 {
-                    _actionType = Models.ActionType.CheckGSDF;
+                    _actionType = Models.ActionType.CheckGsdf;
                     QAExecutionStatusChanged?.Invoke(
                        null,
                         new ExecutionStatus
@@ -548,7 +548,7 @@ namespace SOLVORIO.WEBQA.Client
 
                     // GSDF follows the same per-monitor flow as brightness. Its general catch also
                     // maps the "less than 0.05" minimum-luminance message.
-                    case Models.ActionType.CheckGSDF:
+                    case Models.ActionType.CheckGsdf:
                         await Task.Run(() =>
                         {
                             try
@@ -1019,7 +1019,7 @@ namespace SOLVORIO.WEBQA.Client
                         }, token);
                         break;
 
-                    case Models.ActionType.CalibrateDICOM:
+                    case Models.ActionType.CalibrationDicom:
                         // Calibration asks for confirmation on the calling thread before any work
                         // starts. It must run on the UI thread because MessageBox.Show is a WPF
                         // modal dialog.
@@ -1146,7 +1146,7 @@ namespace SOLVORIO.WEBQA.Client
 
                     // The 3D LUT calibration is confirmed the same way and refuses a front sensor
                     // for every monitor.
-                    case Models.ActionType.CalibrateLut:
+                    case Models.ActionType.Calibration3DLut:
 
                         if (MessageBox.Show(MessageBoxTextAdminRight, "", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                         {
@@ -1505,7 +1505,7 @@ namespace SOLVORIO.WEBQA.Client
                         });
                         break;
 
-                    case Models.ActionType.CheckGSDF:
+                    case Models.ActionType.CheckGsdf:
                         await Task.Run(() =>
                         {
                             source.Cancel();
@@ -1541,7 +1541,7 @@ namespace SOLVORIO.WEBQA.Client
                         });
                         break;
 
-                    case Models.ActionType.CalibrateDICOM:
+                    case Models.ActionType.CalibrationDicom:
                         await Task.Run(() =>
                         {
                             source.Cancel();
@@ -1570,7 +1570,7 @@ namespace SOLVORIO.WEBQA.Client
 
                     // The 3D LUT calibration has no cancel branch here. It still raises
                     // "CancelBegin" and "CancelFinish", but its token is never cancelled.
-                    case Models.ActionType.CalibrateLut:
+                    case Models.ActionType.Calibration3DLut:
                     default:
                         break;
                 }

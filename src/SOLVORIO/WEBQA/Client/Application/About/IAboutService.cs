@@ -1,0 +1,6 @@
+namespace SOLVORIO.WEBQA.Client.Application.About
+{
+    public interface IAboutService
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace SOLVORIO.WEBQA.Client.Models
+{
+    public enum ActionRule
+    {
+        Monitor
+    }
+}

@@ -1,0 +1,9 @@
+namespace SOLVORIO.WEBQA.Client.Models
+{
+    public enum ActionStatus
+    {
+        Ok,
+        Failed,
+        Canceled
+    }
+}

@@ -1,0 +1,8 @@
+namespace SOLVORIO.WEBQA.Client.Models
+{
+    public enum ScheduleTaskStatus
+    {
+        Ok,
+        Failed
+    }
+}

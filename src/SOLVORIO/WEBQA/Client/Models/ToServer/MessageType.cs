@@ -1,0 +1,9 @@
+namespace SOLVORIO.WEBQA.Client.Models.ToServer
+{
+    public enum MessageType
+    {
+        Message,
+        Execute,
+        Error
+    }
+}

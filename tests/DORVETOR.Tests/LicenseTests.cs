@@ -1,0 +1,24 @@
+using SOLVORIO.WEBQA.Client;
+using Xunit;
+
+namespace DORVETOR.Tests
+{
+    public class LicenseTests
+    {
+        [Theory]
+        [InlineData("", "SN0001")]
+        [InlineData("   ", "SN0001")]
+        [InlineData("WRONGCODE0123456789", "SN0001")]
+        [InlineData("SN0001", "SN0001")]
+        [InlineData("WRONGCODE0123456789", null)]
+        [InlineData("0", null)]
+        [InlineData("!@#$", null)]
+        public void VerifyLicenseRefusesEmptyWrongAndMonitorlessCodes(string code, string monitorSn)
+        {
+            var checkLicense = new CheckLicense();
+
+            Assert.False(checkLicense.VerifyLicense(code, monitorSn));
+            Assert.False(checkLicense.HasLicense);
+        }
+    }
+}
