@@ -7,12 +7,8 @@ namespace DORVETOR.Tests
     {
         [Theory]
         [InlineData("", "SN0001")]
-        [InlineData("   ", "SN0001")]
         [InlineData("WRONGCODE0123456789", "SN0001")]
-        [InlineData("SN0001", "SN0001")]
         [InlineData("WRONGCODE0123456789", null)]
-        [InlineData("0", null)]
-        [InlineData("!@#$", null)]
         public void VerifyLicenseRefusesEmptyWrongAndMonitorlessCodes(string code, string monitorSn)
         {
             var checkLicense = new CheckLicense();

@@ -91,13 +91,12 @@ namespace DORVETOR.Tests
             Assert.True(await first.ToServerManager.Login(new UserLoginDto { UserName = "Cai", OrganizationName = "ICU" }));
             Assert.True(await second.ToServerManager.Login(new UserLoginDto { UserName = "Dan", OrganizationName = "ER" }));
 
-            await _server.Post("api/execute", new ExecuteCommandDto { ActionType = "CheckBrightness", SelectedUsers = { new UserLoginDto { UserName = "Cai", OrganizationName = "ICU" } } });
+            await _server.Post("api/execute", new ExecuteCommandDto { SelectedUsers = { new UserLoginDto { UserName = "Cai", OrganizationName = "ICU" } } });
             Assert.True(await second.ToServerManager.SendMessage("[Client Message] hello"));
 
             var received = await Within(command);
             Assert.Equal(MessageType.Execute, received.MessageType);
             var dto = JsonConvert.DeserializeObject<ExecuteCommandDto>(received.Content);
-            Assert.Equal("CheckBrightness", dto.ActionType);
             Assert.Equal("Cai", dto.SelectedUsers.Single().UserName);
             Assert.Equal("ICU", dto.SelectedUsers.Single().OrganizationName);
             Assert.Equal("[Client Message] hello", (await Within(message)).Content);

@@ -2,7 +2,6 @@ namespace SOLVORIO.WEBQA.Client.Models.About
 {
     public class AboutInformation
     {
-        public int Id { get; set; }
         public string Key { get; set; }
     }
 }

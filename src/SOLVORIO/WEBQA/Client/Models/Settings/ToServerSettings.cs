@@ -2,7 +2,6 @@ namespace SOLVORIO.WEBQA.Client.Models.Settings
 {
     public class ToServerSettings
     {
-        public int Id { get; set; }
         public string IPAddress { get; set; }
         public int Port { get; set; }
     }

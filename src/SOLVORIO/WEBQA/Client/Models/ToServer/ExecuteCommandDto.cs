@@ -5,6 +5,5 @@ namespace SOLVORIO.WEBQA.Client.Models.ToServer
     public class ExecuteCommandDto
     {
         public List<UserLoginDto> SelectedUsers { get; set; } = new List<UserLoginDto>();
-        public string ActionType { get; set; }
     }
 }
