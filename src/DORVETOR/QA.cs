@@ -809,7 +809,10 @@ namespace DORVETOR
                         {
                             if (AppServiceProxy.CurrentMonitorHandler.CheckOneKeyRunAppService.SaveRecord() == Status.Succeed)
                             {
-                                DrawGsdfResultsInZgc();
+                                if (AppServiceProxy.CheckOneKeyRunSetting.IsCheckGsdfSelected)
+                                {
+                                    DrawGsdfResultsInZgc();
+                                }
                                 if (AppServiceProxy.SettingsAppService.AllSettingsModel.HistorySaveSettings.IsAutoSave)
                                 {
                                     _overallView.SavePdf();

@@ -86,12 +86,15 @@ namespace DORVETOR.Tests
             var oneKeyRun = handler.CheckOneKeyRunAppService;
             oneKeyRun.CheckOneKeyRunSetting = new CheckOneKeyRunSetting { IsCheckSensorsSelected = true, IsCheckBrightnessSelected = true, IsCheckGsdfSelected = true };
 
+            // The one-key run first: its GSDF part is what QA.cs then draws.
+            Assert.Equal(ActionStatus.Ok, oneKeyRun.Execute(CancellationToken.None));
+            Assert.Same(oneKeyRun.CheckOneKeyRunQaResultsModel.Detail.CheckGsdfResult, handler.CheckGsdfAppService.CheckGsdfQaResultModel.Detail);
+            Assert.True(handler.CheckGsdfAppService.CheckGsdfQaResultModel.IsPassed);
             Assert.Equal(ActionStatus.Ok, handler.CheckBrightnessAppService.Execute(CancellationToken.None));
             Assert.Equal(ActionStatus.Ok, handler.CheckGsdfAppService.Execute(CancellationToken.None));
             Assert.Equal(ActionStatus.Ok, handler.CheckSensorsAppService.Execute(CancellationToken.None));
             Assert.Equal(ActionStatus.Ok, handler.CheckUniformityAppService.Execute(CancellationToken.None));
             Assert.Equal(ActionStatus.Ok, handler.CheckColorSpaceAppService.Execute(CancellationToken.None));
-            Assert.Equal(ActionStatus.Ok, oneKeyRun.Execute(CancellationToken.None));
             // The Vision window's part: the verdict on the manager's result object.
             Assert.Equal(ActionStatus.Ok, handler.CheckVisionAppService.Execute(CancellationToken.None));
             Assert.True(MonitorApi.Connected.IsSerialPortControlled);
@@ -248,6 +251,10 @@ namespace DORVETOR.Tests
             Assert.Equal("Passed", result.CheckBrightnessResult.Judgement);
             Assert.Equal(new[] { "/", "/", "/", "/", "/", "Passed/", "Passed/Passed" }, parts);
             Assert.Equal(100, progress.Last().CompletionRates);
+            Assert.Null(handler.CheckGsdfAppService.CheckGsdfQaResultModel);
+
+            oneKeyRun.CheckOneKeyRunSetting = new CheckOneKeyRunSetting();
+            Assert.Throws<InvalidOperationException>(() => oneKeyRun.Execute(CancellationToken.None));
         }
     }
 }

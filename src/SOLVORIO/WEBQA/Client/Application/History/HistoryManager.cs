@@ -50,7 +50,10 @@ namespace SOLVORIO.WEBQA.Client.Application.History
         /// <summary>The folder the reports are written to; created when missing.</summary>
         public string ReportPath { get; set; }
 
-        /// <summary>The GSDF chart, added to GSDF and one-key-run reports when set.</summary>
+        /// <summary>
+        /// The page's GSDF chart, handed over by QA.cs. Reports draw their own chart from the record's
+        /// Detail, so an older record never carries the curve of the last run.
+        /// </summary>
         public ZedGraphControl Zgc { get; set; }
 
         /// <summary>The file name of the last report.</summary>
@@ -87,11 +90,16 @@ namespace SOLVORIO.WEBQA.Client.Application.History
             document.Add(summary);
             if (!string.IsNullOrWhiteSpace(record.Detail))
             {
-                AddDetail(document, "Details", DecodeDetail(record));
-            }
-            if (Zgc != null && (record.ActionType == nameof(ActionType.CheckGsdf) || record.ActionType == nameof(ActionType.CheckOneKeyRun)))
-            {
-                AddChart(document);
+                var detail = DecodeDetail(record);
+                AddDetail(document, "Details", detail);
+                // The chart shows this record's own GSDF curve: a GSDF check's detail or a one-key run's GSDF part.
+                var gsdf = record.ActionType == nameof(ActionType.CheckGsdf) ? detail
+                    : record.ActionType == nameof(ActionType.CheckOneKeyRun) ? detail[nameof(CheckOneKeyRunResult.CheckGsdfResult)] : null;
+                var curve = (gsdf as JObject)?.ToObject<CheckGsdfResult>();
+                if (curve?.Jnd17Index?.Length > 0)
+                {
+                    AddChart(document, curve);
+                }
             }
             document.Close();
 
@@ -167,9 +175,13 @@ namespace SOLVORIO.WEBQA.Client.Application.History
             children.ForEach(c => AddDetail(document, c.Key, c.Value));
         }
 
-        private void AddChart(Document document)
+        private static void AddChart(Document document, CheckGsdfResult gsdf)
         {
-            using (var bitmap = Zgc.GraphPane.GetImage())
+            var pane = new GraphPane(new System.Drawing.RectangleF(0, 0, 640, 400), "AAPM", "JND", "△L/L for JND");
+            pane.AddCurve("Standard", gsdf.Jnd17Index, gsdf.Gsdf17TargetValue, System.Drawing.Color.Blue, SymbolType.None);
+            pane.AddCurve("Measuring points", gsdf.Jnd17Index, gsdf.Gsdf17ActualValue, System.Drawing.Color.Red, SymbolType.Circle);
+            pane.AxisChange();
+            using (var bitmap = pane.GetImage())
             using (var png = new MemoryStream())
             {
                 bitmap.Save(png, System.Drawing.Imaging.ImageFormat.Png);

@@ -13,6 +13,8 @@ namespace SOLVORIO.WEBQA.Client.Application.QaBusiness
     /// Runs the chosen checks (sensors, brightness, GSDF) through the monitor's own managers with
     /// this manager's sensor. The error standard is the brightness manager's unless one is set here.
     /// Each part of the result stays null until that check is done; Passed when every part passed.
+    /// The GSDF part also becomes the GSDF manager's result, which QA.cs draws its chart from.
+    /// A run with no check chosen throws.
     /// </summary>
     public class CheckOneKeyRunManager : CheckManagerBase<CheckOneKeyRunResult>
     {
@@ -44,7 +46,15 @@ namespace SOLVORIO.WEBQA.Client.Application.QaBusiness
             }
             if (CheckOneKeyRunSetting.IsCheckGsdfSelected)
             {
-                parts.Add(report => detail.CheckGsdfResult = Done(_gsdf.Check(sensor, standard, token, (d, rate) => report(rate))));
+                parts.Add(report =>
+                {
+                    var gsdf = detail.CheckGsdfResult = Done(_gsdf.Check(sensor, standard, token, (d, rate) => report(rate)));
+                    _gsdf.QaResult = new QaResult<CheckGsdfResult> { Detail = gsdf, DoActionTime = gsdf.DoActionTime, IsPassed = gsdf.Judgement == Passed, Monitor = Monitor, ActionType = Models.ActionType.CheckGsdf };
+                });
+            }
+            if (parts.Count == 0)
+            {
+                throw new InvalidOperationException("No check is selected for the one-key run.");
             }
             for (int i = 0; i < parts.Count; i++)
             {
