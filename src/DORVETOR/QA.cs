@@ -1582,10 +1582,15 @@ namespace DORVETOR
                     {
                         hasMonitor = true;
                     }
-                    // When idle, the user is asked through Notice; accepting without a monitor, or
-                    // declining, is reported to the server. During a run the server is told the
-                    // monitor is busy, using the serial found above, which stays empty if the user
-                    // was not selected or no monitor exists.
+                    // Only a client whose user is selected acts. When idle, the user is asked through
+                    // Notice; accepting with a monitor starts the commanded check as a remote run,
+                    // accepting without one, or declining, is reported to the server. During a run the
+                    // server is told the monitor is busy, using the serial found above, which stays
+                    // empty if no monitor exists.
+                    if (!contines)
+                    {
+                        return;
+                    }
                     if (!AppServiceProxy.IsRuning)
                     {
                         Notice notice = new Notice();
@@ -1595,6 +1600,11 @@ namespace DORVETOR
                             if (!hasMonitor)
                             {
                                 AppServiceProxy.ToServerAppService?.ToServerManager?.SendMessage($"[Client Message] The user '{AppServiceProxy.UserAppService.UserInformationModel.Name}' you selected is not connected to any of the SOLVORIO monitors.");
+                            }
+                            else
+                            {
+                                AppServiceProxy.IsDoingRemoterQaCommand = true;
+                                AppServiceProxy.Excute(commandlDto.ActionType);
                             }
                         }
                         else

@@ -151,7 +151,7 @@ app.MapGet("/api/schedule-tasks", () =>
     }
 });
 
-// Remote QA command: the body is the ExecuteCommandDto ({SelectedUsers}); every logged-in
+// Remote QA command: the body is the ExecuteCommandDto ({SelectedUsers, ActionType}); every logged-in
 // socket gets it, each client decides whether it is among the selected users. Answers the count reached.
 app.MapPost("/api/execute", async (JsonObject command) =>
 {

@@ -91,7 +91,7 @@ namespace DORVETOR.Tests
             Assert.True(await first.ToServerManager.Login(new UserLoginDto { UserName = "Cai", OrganizationName = "ICU" }));
             Assert.True(await second.ToServerManager.Login(new UserLoginDto { UserName = "Dan", OrganizationName = "ER" }));
 
-            await _server.Post("api/execute", new ExecuteCommandDto { SelectedUsers = { new UserLoginDto { UserName = "Cai", OrganizationName = "ICU" } } });
+            await _server.Post("api/execute", new ExecuteCommandDto { ActionType = ActionType.CheckGsdf, SelectedUsers = { new UserLoginDto { UserName = "Cai", OrganizationName = "ICU" } } });
             Assert.True(await second.ToServerManager.SendMessage("[Client Message] hello"));
 
             var received = await Within(command);
@@ -99,6 +99,7 @@ namespace DORVETOR.Tests
             var dto = JsonConvert.DeserializeObject<ExecuteCommandDto>(received.Content);
             Assert.Equal("Cai", dto.SelectedUsers.Single().UserName);
             Assert.Equal("ICU", dto.SelectedUsers.Single().OrganizationName);
+            Assert.Equal(ActionType.CheckGsdf, dto.ActionType);
             Assert.Equal("[Client Message] hello", (await Within(message)).Content);
         }
 

@@ -89,6 +89,12 @@ namespace DORVETOR
 
         private void Page_Loaded(object sender, RoutedEventArgs e)
         {
+            // The list shows the stored tasks, which the schedule poller runs.
+            SchTaskViewModel.ScheduleTasks.Clear();
+            foreach (var item in AppServiceProxy.ScheduleTaskAppService.ScheduleTasksModel)
+            {
+                SchTaskViewModel.ScheduleTasks.Add(item);
+            }
         }
         private void Add_Click(object sender, RoutedEventArgs e)
         {

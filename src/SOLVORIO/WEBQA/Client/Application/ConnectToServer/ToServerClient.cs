@@ -25,8 +25,10 @@ namespace SOLVORIO.WEBQA.Client.Application.ConnectToServer
 
         public Uri SocketUri { get; private set; }
 
+        /// <param name="host">The server's address; surrounding spaces, as a pasted address may carry, are left out.</param>
         public void Retarget(string host, int port)
         {
+            host = host?.Trim();
             HttpUri = new UriBuilder(Uri.UriSchemeHttp, host, port).Uri;
             SocketUri = new UriBuilder("ws", host, port, "ws").Uri;
         }
