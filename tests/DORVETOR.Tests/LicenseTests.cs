@@ -9,6 +9,7 @@ namespace DORVETOR.Tests
         [InlineData("", "SN0001")]
         [InlineData("WRONGCODE0123456789", "SN0001")]
         [InlineData("WRONGCODE0123456789", null)]
+        [InlineData("X", "")]
         public void VerifyLicenseRefusesEmptyWrongAndMonitorlessCodes(string code, string monitorSn)
         {
             var checkLicense = new CheckLicense();

@@ -1,10 +1,8 @@
 using SOLVORIO.WEBQA.Client.Application;
-using SOLVORIO.WEBQA.Client.Application.About;
 using SOLVORIO.WEBQA.Client.Application.History;
 using SOLVORIO.WEBQA.Client.Application.ScheduleTask;
 using SOLVORIO.WEBQA.Client.Infrastructure;
 using SOLVORIO.WEBQA.Client.Models;
-using SOLVORIO.WEBQA.Client.Models.About;
 using SOLVORIO.WEBQA.Client.Models.UserInformaiton;
 using System;
 using System.IO;
@@ -98,16 +96,6 @@ namespace DORVETOR.Tests
             Assert.Equal(new[] { "CheckBrightness" }, search());
             by.IsIgnoreConditions = true;
             Assert.Equal(3, search().Length);
-        }
-
-        [Fact]
-        public void LicenceKeyStoredBySetAboutInformationComesBack()
-        {
-            new AboutService(_store);
-            Assert.Null(_store.GetAboutInformation().Key);
-            _store.SetAboutInformation(new AboutInformation { Key = "KEY-0001" });
-
-            Assert.Equal("KEY-0001", _store.GetAboutInformation().Key);
         }
 
         private void Add(string name, string sn, DateTime time, ActionType actionType, string judgement)

@@ -38,7 +38,8 @@ namespace SOLVORIO.WEBQA.Client
                 HasLicense = true;
                 return true;
             }
-            if (monitorSn == Crypto.Decrypt(inputKey.ToCharArray(), inputKey.Length))
+            // An undecodable code decrypts to "", so a monitor with no serial can never match.
+            if (!string.IsNullOrEmpty(monitorSn) && monitorSn == Crypto.Decrypt(inputKey.ToCharArray(), inputKey.Length))
             {
                 HasLicense = true;
                 return true;

@@ -19,7 +19,8 @@ namespace SOLVORIO.WEBQA.Client.Infrastructure
 
         public WEBQADAL(string fileName)
         {
-            _db = new LiteDatabase(new ConnectionString { Filename = fileName, Connection = ConnectionType.Direct });
+            // A mapper of its own: stores built at once on several threads do not share LiteDB's global one.
+            _db = new LiteDatabase(new ConnectionString { Filename = fileName, Connection = ConnectionType.Direct }, new BsonMapper());
         }
 
         public AboutInformation GetAboutInformation()

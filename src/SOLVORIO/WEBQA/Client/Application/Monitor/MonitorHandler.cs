@@ -4,9 +4,11 @@ using SOLVORIO.WEBQA.Client.Infrastructure;
 namespace SOLVORIO.WEBQA.Client.Application.Monitor
 {
     /// <summary>
-    /// One online monitor with its check and calibration services. The settings reach the
-    /// brightness, GSDF and uniformity managers; colour space and 3D LUT take the sensor and error
-    /// standard through the brightness manager, as does the one-key run.
+    /// One online monitor with its check and calibration services. AppServiceProxy.Refresh and the
+    /// Settings page set the sensor on the brightness, GSDF, uniformity, calibration, 3D LUT and
+    /// one-key managers, and the error standard on the brightness, GSDF and uniformity managers.
+    /// Colour space takes both through the brightness manager; the one-key run and, by way of colour
+    /// space, 3D LUT take the error standard from it.
     /// </summary>
     public class MonitorHandler
     {

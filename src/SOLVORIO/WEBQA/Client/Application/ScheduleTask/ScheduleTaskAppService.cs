@@ -6,7 +6,7 @@ using System.Linq;
 namespace SOLVORIO.WEBQA.Client.Application.ScheduleTask
 {
     /// <summary>
-    /// The schedule tasks kept in the local store, where the host's schedule poller reads them.
+    /// The schedule tasks kept in the local store, where the bundle's schedule poller (QA.ListenToScheduleTaskCanExecute) reads them.
     /// ScheduleTaskModel is the page's edit buffer: Add stores a copy and leaves the buffer as it is.
     /// </summary>
     public class ScheduleTaskAppService : IScheduleTaskAppService
