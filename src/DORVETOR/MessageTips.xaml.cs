@@ -20,14 +20,12 @@ namespace DORVETOR
         public MessageTips(string confictName)
         {
             InitializeComponent();
-            // The text is used as a format string, so an unpaired brace in it throws
-            // FormatException.
-            tb_tips.Text = string.Format(confictName);
+            tb_tips.Text = confictName;
         }
 
         public void FillMessage(string confictName)
         {
-            tb_tips.Text = string.Format(confictName);
+            tb_tips.Text = confictName;
         }
 
 

@@ -1284,14 +1284,16 @@ namespace DORVETOR
             }
 
 
-            // If the claim is refused, the user is asked to close higher-privileged applications
-            // and nothing runs.
+            // If the claim is refused, Start and the controls disabled above are reset, the user
+            // is asked to close higher-privileged applications and nothing runs.
             if (SetConflict(FunctionEnum.CommWebQA, _language) == FunctionEnum.Successed)
             {
                 AppServiceProxy.Excute(ActionType);
             }
             else
             {
+                SetStartButton(false);
+                IsShowRuningFlag(ActionType, false);
                 messageTips.FillMessage(alartprivileges);
                 messageTips.ShowDialog();
             }
@@ -1845,11 +1847,12 @@ namespace DORVETOR
                             {
                                 this.DoCheckWhenScheduleWorking((ActionType)checkTask.ScheduleType);
                             }
-                            // Sixty one-second waits space the passes. IsRuning is checked after
-                            // each wait, so stopping takes at most about a second. A pass that
-                            // starts a scheduled check first waits for DoCheckWhenScheduleWorking
-                            // to return.
-                            for (int i = 0; i < 60; i++)
+                            // One-second waits up to the next minute space the passes, so each
+                            // minute gets one pass however long the pass took. IsRuning is checked
+                            // after each wait, so stopping takes at most about a second. A pass
+                            // that starts a scheduled check first waits for
+                            // DoCheckWhenScheduleWorking to return.
+                            for (int i = DateTime.Now.Second; i < 60; i++)
                             {
                                 Task.Delay(1000).Wait();
                                 if (!IsRuning)
@@ -1860,7 +1863,7 @@ namespace DORVETOR
                         }
                         else
                         {
-                            for (int i = 0; i < 60; i++)
+                            for (int i = DateTime.Now.Second; i < 60; i++)
                             {
                                 Task.Delay(1000).Wait();
                                 if (!IsRuning)

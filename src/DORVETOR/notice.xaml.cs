@@ -37,6 +37,7 @@ namespace DORVETOR
             this.timer.Enabled = true;  // 允许Timer执行
             this.timer.Start();         // 启动Timer
             this.timer.Tick += new EventHandler(timer_Tick);  // 设置执行Timer的方法
+            this.Closed += (sender, e) => this.timer.Dispose(); // 关闭时停止Timer
         }
         private void OK_Click(object sender, RoutedEventArgs e)
         {

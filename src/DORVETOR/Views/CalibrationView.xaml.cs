@@ -111,9 +111,10 @@ namespace DORVETOR
                 {                   
                     messageTips.FillMessage(alartmessage);
                     messageTips.ShowDialog();
-                    // The box is forced off after the warning, so the code below falls into the
-                    // branch that keeps DICOM selected.
+                    // The box is forced off and DICOM on after the warning, so the code below
+                    // keeps DICOM selected.
                     IsCali3DLut.IsChecked = false;
+                    IsCaliDicom.IsChecked = true;
                 }
             }
             // This is the mirror of the DICOM handler: exactly one of the two options stays

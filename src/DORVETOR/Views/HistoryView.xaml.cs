@@ -41,8 +41,7 @@ namespace DORVETOR
 
 
         /// <summary>
-        /// Only time1 is read, by Clear, and it always holds the English label even after switching
-        /// to Chinese.
+        /// These English labels are not read; the combo boxes show _selectTime.
         /// </summary>
         private string time1 = "All Dates";
         private string time2 = "LastWeek";
@@ -355,11 +354,10 @@ namespace DORVETOR
         /// <param name="e"></param>
         private void BtnSearch_Clean(object sender, RoutedEventArgs e)
         {
-            // The combo boxes are reset by text. A label that is not in the current language list
-            // leaves the selection unchanged, and then the next search still uses the old index.
-            CbxActionType.Text = Properties.Resources.All;
-            CbxDate.Text = time1;
-            CbxResultFlag.Text = Properties.Resources.All;
+            // The combo boxes are reset to index 0, "All" in either language.
+            CbxActionType.SelectedIndex = 0;
+            CbxDate.SelectedIndex = 0;
+            CbxResultFlag.SelectedIndex = 0;
             TbxInput.Text = "";
             SearchBy.ByActionType = "";
             // EndDate is not cleared here, but one missing end of the range is enough for
@@ -463,14 +461,16 @@ namespace DORVETOR
                             else//不存在，创建pdf文档进行添加
                             {
                                 // The result of SaveAsPdf is ignored. If the export fails,
-                                // Process.Start throws, and the outer catch swallows it.
+                                // Process.Start throws, and the outer catch logs and shows it.
                                 SaveAsPdf(currentRow);
                                 Process.Start(toPath);
                             }
 
                         }
-                        catch (Exception)
+                        catch (Exception ex)
                         {
+                            LogHelper.WriteLog("datagrid_MouseDoubleClick", ex);
+                            new MessageTips(ex.Message).ShowDialog();
                         }
                         // The handler stops at the first row found, so at most one report opens
                         // per double-click.

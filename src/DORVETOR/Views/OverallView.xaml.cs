@@ -128,6 +128,8 @@ namespace DORVETOR
                     }
                     else
                     {
+                        messageTips.FillMessage(alartReportFailed);//报告保存失败，请确保检验操作已完成并且保存文件路径正确
+                        messageTips.ShowDialog();
                         return false;
                     }
                 }
@@ -149,15 +151,10 @@ namespace DORVETOR
 
         private void ExportPDF_Click(object sender, RoutedEventArgs e)
         {
-            //保存PDF
+            //保存PDF; SavePdf shows its own failure message
             if (SavePdf())
             {
                 messageTips.FillMessage(alartReportSuccess);//报告导出成功，您可在设定好的文件路径中查看
-                messageTips.ShowDialog();
-            }
-            else
-            {
-                messageTips.FillMessage(alartReportFailed);//报告保存失败，请确保检验操作已完成并且保存文件路径正确
                 messageTips.ShowDialog();
             }
         }

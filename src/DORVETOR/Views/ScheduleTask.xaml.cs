@@ -218,7 +218,7 @@ namespace DORVETOR
 
         /// <summary>
         /// Replaces the list with the server's tasks, then passes that list to the local service;
-        /// any exception is swallowed.
+        /// an exception is logged and the refresh failure shown.
         /// </summary>
         private async Task Refreash()
         {
@@ -246,9 +246,11 @@ namespace DORVETOR
                     messageTips.ShowDialog();
                 }
             }
-            catch
+            catch (Exception ex)
             {
-
+                LogHelper.WriteLog("BtnUpdate", ex);
+                messageTips.FillMessage(alartFailRefresh);
+                messageTips.ShowDialog();
             }
         }
     }

@@ -333,14 +333,15 @@ namespace DORVETOR
 
                     SettingsAppService.AllSettingsModel.HistorySaveSettings.Path = SettingsViewModel.Path;
 
-                    // If no key matches, FirstOrDefault returns a default pair, so the stored
-                    // standard becomes null and no exception is raised.
-                    SettingsAppService.AllSettingsModel.QaStandardSettings.QaErrorStandard = _keyErrorValueErrorPairs.Where(s => s.Key == cbErrorStandard.SelectedItem.ToString()).FirstOrDefault().Value;
-                    SettingsAppService.AllSettingsModel.QaStandardSettings.QaSensorType = _keyCheckValuePairs.Where(s => s.Key == cbSensorType.SelectedItem.ToString()).FirstOrDefault().Value;
+                    // If no item is selected or no key matches, FirstOrDefault returns a default
+                    // pair, so the stored standard becomes null and no exception is raised.
+                    SettingsAppService.AllSettingsModel.QaStandardSettings.QaErrorStandard = _keyErrorValueErrorPairs.Where(s => s.Key == cbErrorStandard.SelectedItem?.ToString()).FirstOrDefault().Value;
+                    SettingsAppService.AllSettingsModel.QaStandardSettings.QaSensorType = _keyCheckValuePairs.Where(s => s.Key == cbSensorType.SelectedItem?.ToString()).FirstOrDefault().Value;
                     SettingsAppService.AllSettingsModel.EmailNotifierSettings.IsPassedSendMail = cbbIsPassedSendEmail.IsChecked.Value;
                     SettingsAppService.AllSettingsModel.EmailNotifierSettings.IsFailedSendMail = cbbIsFailedSendEmail.IsChecked.Value;
-                    // Auto save is always stored as true, whatever the checkbox shows.
-                    SettingsAppService.AllSettingsModel.HistorySaveSettings.IsAutoSave = true;
+                    // Auto save is stored as the checkbox shows; either e-mail option has checked it
+                    // above.
+                    SettingsAppService.AllSettingsModel.HistorySaveSettings.IsAutoSave = IsAutoSave.IsChecked.Value;
                     SettingsAppService.Save();
 
                     ConnectToServerService.ToServerSettingsModel.IPAddress = SettingsViewModel.IPAddress;
@@ -371,6 +372,8 @@ namespace DORVETOR
                 catch (Exception error)
                 {
                     LogHelper.WriteLog("BtnSubmit", error);
+                    messageTips.FillMessage(alartSubmitMessage);
+                    messageTips.ShowDialog();
                 }
             }
         }

@@ -528,8 +528,11 @@ namespace DORVETOR
                     messageTips.ShowDialog();
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                LogHelper.WriteLog("BtnSaveCheckSensorsReport", ex);
+                messageTips.FillMessage(alartReportFailed);
+                messageTips.ShowDialog();
             }
         }
 
@@ -551,8 +554,11 @@ namespace DORVETOR
                     messageTips.ShowDialog();
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                LogHelper.WriteLog("BtnSaveCheckBrightnessReport", ex);
+                messageTips.FillMessage(alartReportFailed);
+                messageTips.ShowDialog();
             }
         }
 
@@ -574,8 +580,11 @@ namespace DORVETOR
                     messageTips.ShowDialog();
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                LogHelper.WriteLog("BtnSaveCheckGsdfReport", ex);
+                messageTips.FillMessage(alartReportFailed);
+                messageTips.ShowDialog();
             }
         }
 
@@ -597,8 +606,11 @@ namespace DORVETOR
                     messageTips.ShowDialog();
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                LogHelper.WriteLog("BtnSaveCheckColorReport", ex);
+                messageTips.FillMessage(alartReportFailed);
+                messageTips.ShowDialog();
             }
         }
 
@@ -620,8 +632,11 @@ namespace DORVETOR
                     messageTips.ShowDialog();
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                LogHelper.WriteLog("BtnSaveCheckUniformityReport", ex);
+                messageTips.FillMessage(alartReportFailed);
+                messageTips.ShowDialog();
             }
         }
 
@@ -645,8 +660,11 @@ namespace DORVETOR
                     messageTips.ShowDialog();
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                LogHelper.WriteLog("BtnSaveCheckVisionReport", ex);
+                messageTips.FillMessage(alartReportFailed);
+                messageTips.ShowDialog();
             }
         }
 
