@@ -1754,17 +1754,17 @@ receivingEmail, times, exeTime, name, userName);
         }
 
         /// <summary>
-        /// The send runs on a thread-pool task that is not awaited, so this returns true as soon as
-        /// the task is queued. An SMTP failure is only logged, and it is logged under the
-        /// "SendEmailToClientBySelf" tag whichever caller started it.
+        /// The send runs on a thread-pool task and this waits for it, so it returns whether the mail
+        /// went out. An SMTP failure is logged under the "SendEmailToClientBySelf" tag whichever
+        /// caller started it.
         /// </summary>
         private static bool SendEmail(SendEmailInput input, EmailNotifierSettings EmailSettings, User user, string attachmentfile)
         {
-            Task.Run(() =>
+            return Task.Run(() =>
             {
                 try
                 {
-                    SmtpClient smtp = new SmtpClient
+                    using SmtpClient smtp = new SmtpClient
                     {
                         Host = input.EmailHost,
                         Port = input.Port,
@@ -1772,7 +1772,8 @@ receivingEmail, times, exeTime, name, userName);
                         DeliveryMethod = SmtpDeliveryMethod.Network,
                         Credentials = new NetworkCredential(input.SendEmailAddress, input.SendEmailPwd),
                     };
-                    MailMessage mail = new MailMessage
+                    // Disposing the mail also disposes its attachment and so closes the report file.
+                    using MailMessage mail = new MailMessage
                     {
                         From = new MailAddress(input.SendEmailAddress),
                     };
@@ -1812,9 +1813,7 @@ receivingEmail, times, exeTime, name, userName);
                     LogHelper.WriteLog("SendEmailToClientBySelf", ex);
                     return false;
                 }
-            });
-
-            return true;
+            }).Result;
         }
 
         #endregion SendMail
