@@ -417,32 +417,32 @@ namespace DORVETOR
                 {
                     case 0:
                         {
-                            CurrentActionType = (ActionType.CheckUniformity);
+                            CurrentActionType = ActionType.CheckUniformity;
                         }
                         break;
                     case 1:
                         {
-                            CurrentActionType = (ActionType.CheckColorSpace);
+                            CurrentActionType = ActionType.CheckColorSpace;
                         }
                         break;
                     case 2:
                         {
-                            CurrentActionType = (ActionType.CheckGsdf);
+                            CurrentActionType = ActionType.CheckGsdf;
                         }
                         break;
                     case 3:
                         {
-                            CurrentActionType = (ActionType.CheckSensors);
+                            CurrentActionType = ActionType.CheckSensors;
                         }
                         break;
                     case 4:
                         {
-                            CurrentActionType = (ActionType.CheckVision);
+                            CurrentActionType = ActionType.CheckVision;
                         }
                         break;
                     case 5:
                         {
-                            CurrentActionType = (ActionType.CheckBrightness);
+                            CurrentActionType = ActionType.CheckBrightness;
                         }
                         break;
                     default:
@@ -957,8 +957,7 @@ namespace DORVETOR
                                     _singleView.SingleViewModel.CheckBrightnessResult = checkProgress.CurrentStatus.Detail.Judgement;
                                     _singleView.SingleViewModel.CheckBrightnessDefaultDetail = checkProgress.CurrentStatus.Detail.Lmax + "cd/m^2";
                                     _singleView.SingleViewModel.CheckBrightnessMaxDetail = checkProgress.CurrentStatus.Detail.Lmax;
-                                    var probess = checkProgress.CompletionRates;
-                                    SetProgressBar(probess);
+                                    SetProgressBar(checkProgress.CompletionRates);
                                 });
                             }
                             catch
@@ -982,8 +981,7 @@ namespace DORVETOR
                                     // literal percent sign, e.g. 3.456 gives "3.46%". Max throws
                                     // on an empty array, and the catch absorbs that.
                                     _singleView.SingleViewModel.CheckGsdfResultDetail = checkProgress.CurrentStatus.Detail.GsdfErrorRate.Max().ToString("0.00") + "%";
-                                    var probess = checkProgress.CompletionRates;
-                                    SetProgressBar(probess);
+                                    SetProgressBar(checkProgress.CompletionRates);
                                 });
                             }
                             catch
@@ -1004,8 +1002,7 @@ namespace DORVETOR
                                     _singleView.SingleViewModel.CurrentFrontSensor = checkProgress.CurrentStatus.Detail.CheckFrontSensor;
                                     _singleView.SingleViewModel.CurrentTemperature = checkProgress.CurrentStatus.Detail.CheckTemperature;
                                     _singleView.SingleViewModel.CheckSensorsResult = checkProgress.CurrentStatus.Detail.Judgement;
-                                    var probess = checkProgress.CompletionRates;
-                                    SetProgressBar(probess);
+                                    SetProgressBar(checkProgress.CompletionRates);
                                 });
                             }
                             catch
@@ -1027,8 +1024,7 @@ namespace DORVETOR
                                 // The "0.00%" format multiplies by 100, e.g. 0.0345 gives "3.45%",
                                 // unlike the GSDF figure, which is printed as stored.
                                 _singleView.SingleViewModel.CheckUniformityResultDeatail = checkProgress.CurrentStatus.Detail?.LumMaxErrorRateG204.ToString("0.00%");
-                                var probess = checkProgress.CompletionRates;
-                                SetProgressBar(probess);
+                                SetProgressBar(checkProgress.CompletionRates);
                             });
                         }
                         break;
@@ -1037,8 +1033,7 @@ namespace DORVETOR
                             var checkProgress = (CheckProgress<string>)e.CheckProgress;
                             Dispatcher.Invoke(() =>
                             {
-                                var probess = checkProgress.CompletionRates;
-                                SetProgressBar(probess);
+                                SetProgressBar(checkProgress.CompletionRates);
                                 _calibrationView.CalibrationViewModel.CurrentCalibrationResult = checkProgress.CurrentStatus;
                             });
                         }
@@ -1048,8 +1043,7 @@ namespace DORVETOR
                             var checkProgress = (CheckProgress<CheckColorSpaceResult>)e.CheckProgress;
                             Dispatcher.Invoke(() =>
                             {
-                                var probess = checkProgress.CompletionRates;
-                                SetProgressBar(probess);
+                                SetProgressBar(checkProgress.CompletionRates);
                                 // The 3D LUT record is saved, exported, emailed and posted here,
                                 // in the progress branch, only when the rate equals exactly 100. A
                                 // failed export or email is logged and the record is still posted.
@@ -1085,8 +1079,7 @@ namespace DORVETOR
                                 Dispatcher.Invoke(() =>
                                 {
                                     _singleView.SingleViewModel.CheckColorResult = checkProgress.CurrentStatus.Detail.Judgement;
-                                    var probess = checkProgress.CompletionRates;
-                                    SetProgressBar(probess);
+                                    SetProgressBar(checkProgress.CompletionRates);
                                 });
                             }
                             catch
@@ -1099,8 +1092,7 @@ namespace DORVETOR
                             var checkProgress = (CheckProgress<QaResult<CheckOneKeyRunResult>>)e.CheckProgress;
                             Dispatcher.Invoke(() =>
                             {
-                                var probess = checkProgress.CompletionRates;
-                                SetProgressBar(probess);
+                                SetProgressBar(checkProgress.CompletionRates);
 
                                 _overallView.CheckOneKeyRunViewModel.CheckBrightnessCurrentResult = checkProgress.CurrentStatus.Detail.CheckBrightnessResult?.Judgement;
                                 _overallView.CheckOneKeyRunViewModel.CheckGsdfCurrentResult = checkProgress.CurrentStatus.Detail.CheckGsdfResult?.Judgement;
@@ -1305,13 +1297,13 @@ namespace DORVETOR
             this.Dispatcher.Invoke(() => { StartBtn.IsChecked = isStart; });
         }
 
-        private void IsShowRuningFlag(ActionType actionType, bool v)
+        private void IsShowRuningFlag(ActionType actionType, bool show)
         {
             // True shows the running flags. False hides them and re-enables the controls disabled
             // in DoActionType. Single checks have no flags here.
             this.Dispatcher.Invoke(() =>
             {
-                Visibility visibility = (v ? Visibility.Visible : Visibility.Hidden);
+                Visibility visibility = show ? Visibility.Visible : Visibility.Hidden;
                 switch (actionType)
                 {
                     case ActionType.CheckBrightness:
@@ -1350,7 +1342,7 @@ namespace DORVETOR
                             {
                                 _overallView.GsdfRuingFlag.Visibility = visibility;
                             }
-                            if (!v)
+                            if (!show)
                             {
                                 _overallView.CbbCheckSensors.IsEnabled = true;
                                 _overallView.CbbCheckBrightness.IsEnabled = true;
@@ -1367,7 +1359,7 @@ namespace DORVETOR
         {
             // Only pattern index 0 updates a result field; other pattern indices change nothing
             // here.
-            var Visions = (Vision)sender;
+            var vision = (Vision)sender;
             if (e.Status.Equals("Finish"))
             {
                 this.Dispatcher.Invoke(() =>
@@ -1376,7 +1368,7 @@ namespace DORVETOR
                     {
                         case 0:
                             {
-                                _singleView.SingleViewModel.CheckVisionImage1Result = Visions.CheckPatterns[e.PatternIndex].IsPassed.ToString();
+                                _singleView.SingleViewModel.CheckVisionImage1Result = vision.CheckPatterns[e.PatternIndex].IsPassed.ToString();
                             }
                             break;
                         default:
@@ -1387,7 +1379,7 @@ namespace DORVETOR
                 _singleView.SingleViewModel.CheckVisionResult = AppServiceProxy.CurrentMonitorHandler.CheckVisionAppService.CheckVisionQaResultsModel.Detail.Judgement;
                 // Records are saved on every Finish. The PDF and email follow only when auto-save
                 // is on, and the email runs on a pool thread without being awaited.
-                Visions.SaveRecords();
+                vision.SaveRecords();
                 if (AppServiceProxy.SettingsAppService.AllSettingsModel.HistorySaveSettings.IsAutoSave)
                 {
                     _singleView.SaveCheckVisionAsPdf();
@@ -1558,19 +1550,17 @@ namespace DORVETOR
                 {
                     var messageInformation = "";
                     //  是否包含当前用户选择的显示器
-                    bool contines = false;
-                    var commandlDto = JsonHelper.DeserializeJsonToObject<ExecuteCommandDto>(e.Content);
-                    if (commandlDto != null)
+                    bool isSelected = false;
+                    var commandDto = JsonHelper.DeserializeJsonToObject<ExecuteCommandDto>(e.Content);
+                    if (commandDto != null)
                     {
                         // A user matches only when both name and organisation equal an entry in
                         // SelectedUsers. The serial reported is that of the first monitor handler.
-                        foreach (var loginDto in commandlDto.SelectedUsers)
+                        foreach (var loginDto in commandDto.SelectedUsers)
                         {
                             if (AppServiceProxy.UserAppService.UserInformationModel.Name == loginDto.UserName && AppServiceProxy.UserAppService.UserInformationModel.Organization == loginDto.OrganizationName)
                             {
-                                contines = true;
-                                var userName = AppServiceProxy.UserAppService.UserInformationModel.Name;
-
+                                isSelected = true;
                                 if (AppServiceProxy.MonitorHandlers.Count > 0)
                                 {
                                     messageInformation = AppServiceProxy.MonitorHandlers.FirstOrDefault().OnlineMonitor.Monitor.Sn;
@@ -1589,7 +1579,7 @@ namespace DORVETOR
                     // accepting without one, or declining, is reported to the server. During a run the
                     // server is told the monitor is busy, using the serial found above, which stays
                     // empty if no monitor exists.
-                    if (!contines)
+                    if (!isSelected)
                     {
                         return;
                     }
@@ -1606,7 +1596,7 @@ namespace DORVETOR
                             else
                             {
                                 AppServiceProxy.IsDoingRemoterQaCommand = true;
-                                AppServiceProxy.Excute(commandlDto.ActionType);
+                                AppServiceProxy.Excute(commandDto.ActionType);
                             }
                         }
                         else
@@ -1737,12 +1727,12 @@ namespace DORVETOR
                     {
                         // Polls the local task list about once a minute. If several tasks match
                         // the current minute, only the last matching one in the list is run.
-                        var scheduleTask = LoaclDbHepler.WEBQADAL.GetScheduleTasks();
-                        if (scheduleTask != null && scheduleTask.Count > 0)
+                        var scheduleTasks = LoaclDbHepler.WEBQADAL.GetScheduleTasks();
+                        if (scheduleTasks != null && scheduleTasks.Count > 0)
                         {
                             SOLVORIO.WEBQA.Client.Models.ScheduleTask checkTask = null;
                             bool isChecking = false;
-                            foreach (var singleTask in scheduleTask)
+                            foreach (var singleTask in scheduleTasks)
                             {
                                 var currentDate = DateTime.Now;
                                 var currentYear = currentDate.Year;
@@ -1753,13 +1743,13 @@ namespace DORVETOR
                                 var currentSecond = currentDate.Second;
                                 // StartTime is parsed with the current culture. An unparsable
                                 // value throws and ends this polling task.
-                                var task = Convert.ToDateTime(singleTask.StartTime);
-                                var taskYear = task.Year;
-                                var taskMonth = task.Month;
-                                var taskDay = task.Day;
-                                var taskHour = task.Hour;
-                                var taskMinute = task.Minute;
-                                var datatime = currentDate - task;
+                                var taskStart = Convert.ToDateTime(singleTask.StartTime);
+                                var taskYear = taskStart.Year;
+                                var taskMonth = taskStart.Month;
+                                var taskDay = taskStart.Day;
+                                var taskHour = taskStart.Hour;
+                                var taskMinute = taskStart.Minute;
+                                var sinceStart = currentDate - taskStart;
                                 switch (singleTask.Frequency)
                                 {
                                     // Matching is to the minute and seconds are ignored, so a pass
@@ -1788,7 +1778,7 @@ namespace DORVETOR
                                             // multiple of 7. For example, a task started on the
                                             // 1st at 09:00 runs on the 8th, 15th and so on at
                                             // 09:00.
-                                            if ((datatime.Days % 7 == 0) && currentHour == taskHour && currentMinute == taskMinute)
+                                            if ((sinceStart.Days % 7 == 0) && currentHour == taskHour && currentMinute == taskMinute)
                                             {
                                                 isChecking = true;
                                                 checkTask = singleTask;
@@ -1812,7 +1802,7 @@ namespace DORVETOR
                                             // Three and six months are fixed 90 and 183 day
                                             // intervals, not calendar months. A start on 1 January
                                             // gives 1 April in a non-leap year, 90 days later.
-                                            if ((datatime.Days % 90 == 0) && currentHour == taskHour && currentMinute == taskMinute)
+                                            if ((sinceStart.Days % 90 == 0) && currentHour == taskHour && currentMinute == taskMinute)
                                             {
                                                 isChecking = true;
                                                 checkTask = singleTask;
@@ -1821,7 +1811,7 @@ namespace DORVETOR
                                         break;
                                     case ScheduleFrequencyEnum.EverySixMonth:
                                         {
-                                            if ((datatime.Days % 183 == 0) && currentHour == taskHour && currentMinute == taskMinute)
+                                            if ((sinceStart.Days % 183 == 0) && currentHour == taskHour && currentMinute == taskMinute)
                                             {
                                                 isChecking = true;
                                                 checkTask = singleTask;
