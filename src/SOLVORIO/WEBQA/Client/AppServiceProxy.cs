@@ -1607,7 +1607,7 @@ namespace SOLVORIO.WEBQA.Client
             try
             {
                 var name = HistoryService.HistoryManager.ReportName;
-                var EmailSettings = SettingsAppService.AllSettingsModel.EmailNotifierSettings;
+                var emailSettings = SettingsAppService.AllSettingsModel.EmailNotifierSettings;
                 var attachmentfile = HistoryService.HistoryManager.ReportFileFullName;
                 User user = UserAppService.UserInformationModel;
 
@@ -1622,14 +1622,14 @@ namespace SOLVORIO.WEBQA.Client
                     // Removing the last four characters assumes a four-character extension such as
                     // ".pdf". If field 4 is shorter than four characters, Substring throws, and
                     // the catch below turns that into false.
-                    string receivingEmail = nameSplit[(4)].Substring(0, nameSplit[(4)].Length - 4);
+                    string result = nameSplit[4].Substring(0, nameSplit[4].Length - 4);
 
-                    if (receivingEmail == "Failed" && EmailSettings.IsFailedSendMail == true)
+                    if (result == "Failed" && emailSettings.IsFailedSendMail == true)
                     {
-                        var times = nameSplit[(3)];
-                        var exeTime = nameSplit[(0)].Replace(".", ":");
+                        var times = nameSplit[3];
+                        var exeTime = nameSplit[0].Replace(".", ":");
                         var userName = UserAppService.UserInformationModel.Name;
-                        string icontent = string.Format(
+                        string content = string.Format(
                             @"
 Dear {4}:<br/><br/>
 
@@ -1640,18 +1640,18 @@ Notice!<br/><br/>[Message] You have a solvorio quality control action checking's
 <br/><br/>[Execution Date] Execution time is {2}.
                                                      
 <br/><br/>[Report Name] The quality control report name is '{3}'.",
-receivingEmail, times, exeTime, name, userName);
+result, times, exeTime, name, userName);
                         // Only EmailContent is set on the input. Host, port, sender, password and
-                        // title stay at their SendEmailInput defaults, and the EmailSettings
+                        // title stay at their SendEmailInput defaults, and the emailSettings
                         // argument is not read by SendEmail.
-                        return SendEmail(new SendEmailInput { EmailContent = icontent }, EmailSettings, user, attachmentfile);
+                        return SendEmail(new SendEmailInput { EmailContent = content }, emailSettings, user, attachmentfile);
                     }
-                    else if (receivingEmail == "Passed" && EmailSettings.IsPassedSendMail == true)
+                    else if (result == "Passed" && emailSettings.IsPassedSendMail == true)
                     {
-                        var times = nameSplit[(3)];
-                        var exeTime = nameSplit[(0)].Replace(".", ":");
+                        var times = nameSplit[3];
+                        var exeTime = nameSplit[0].Replace(".", ":");
                         var userName = UserAppService.UserInformationModel.Name;
-                        var icontent = string.Format(
+                        var content = string.Format(
                             @"
 Dear {4}:<br/><br/>
 
@@ -1662,8 +1662,8 @@ Notice!<br/><br/>[Message]  You have a solvorio quality control action checking'
 <br/><br/>[Execution Date]  Execution time is {2}.
 
 <br/><br/>[Report Name]  The quality control report name is '{3}'.",
-receivingEmail, times, exeTime, name, userName);
-                        return SendEmail(new SendEmailInput { EmailContent = icontent }, EmailSettings, user, attachmentfile);
+result, times, exeTime, name, userName);
+                        return SendEmail(new SendEmailInput { EmailContent = content }, emailSettings, user, attachmentfile);
                     }
                 }
 
@@ -1697,17 +1697,17 @@ receivingEmail, times, exeTime, name, userName);
                     return false;
                 }
 
-                bool flag = false;
-                // The loop does not stop at the first match; flag ends true when any reminder is
-                // selected.
+                bool anySelected = false;
+                // The loop does not stop at the first match; anySelected ends true when any reminder
+                // is selected.
                 foreach (var e in UserAppService.UserInformationModel.EmailReminders)
                 {
                     if (e.IsSelected == true)
                     {
-                        flag = true;
+                        anySelected = true;
                     }
                 }
-                if (flag == false)
+                if (anySelected == false)
                 {
                     DORVETOR.QA.Instance.Dispatcher.Invoke(new Action(() =>
                     {
@@ -1718,19 +1718,19 @@ receivingEmail, times, exeTime, name, userName);
                 }
 
                 var name = HistoryService.HistoryManager.ReportName;
-                var EmailSettings = SettingsAppService.AllSettingsModel.EmailNotifierSettings;
+                var emailSettings = SettingsAppService.AllSettingsModel.EmailNotifierSettings;
                 var attachmentfile = HistoryService.HistoryManager.ReportFileFullName;
                 User user = UserAppService.UserInformationModel;
 
                 string[] nameSplit = name.Split('_');
                 if (nameSplit.Length > 4)
                 {
-                    string receivingEmail = nameSplit[(4)].Substring(0, nameSplit[(4)].Length - 4);
+                    string result = nameSplit[4].Substring(0, nameSplit[4].Length - 4);
 
-                    var times = nameSplit[(3)];
-                    var exeTime = nameSplit[(0)].Replace(".", ":");
+                    var times = nameSplit[3];
+                    var exeTime = nameSplit[0].Replace(".", ":");
                     var userName = UserAppService.UserInformationModel.Name;
-                    var icontent = string.Format(
+                    var content = string.Format(
 @"
 Dear {4}:<br/><br/>
 
@@ -1741,8 +1741,8 @@ Notice!<br/><br/>[Message]  You have a solvorio quality control action checking'
 <br/><br/>[Execution Date]  Execution time is {2}.
 
 <br/><br/>[Report Name]  The quality control report name is '{3}'.",
-receivingEmail, times, exeTime, name, userName);
-                    return SendEmail(new SendEmailInput { EmailContent = icontent }, EmailSettings, user, attachmentfile);
+result, times, exeTime, name, userName);
+                    return SendEmail(new SendEmailInput { EmailContent = content }, emailSettings, user, attachmentfile);
                 }
                 return false;
             }
@@ -1758,7 +1758,7 @@ receivingEmail, times, exeTime, name, userName);
         /// went out. An SMTP failure is logged under the "SendEmailToClientBySelf" tag whichever
         /// caller started it.
         /// </summary>
-        private static bool SendEmail(SendEmailInput input, EmailNotifierSettings EmailSettings, User user, string attachmentfile)
+        private static bool SendEmail(SendEmailInput input, EmailNotifierSettings emailSettings, User user, string attachmentfile)
         {
             return Task.Run(() =>
             {
@@ -1802,8 +1802,7 @@ receivingEmail, times, exeTime, name, userName);
 
                     // The report file must exist when the task runs. A missing path throws and is
                     // logged, and no mail is sent.
-                    Attachment attachment = new Attachment(attachmentfile);
-                    mail.Attachments.Add(attachment);
+                    mail.Attachments.Add(new Attachment(attachmentfile));
 
                     smtp.Send(mail);
                     return true;
@@ -1833,14 +1832,12 @@ receivingEmail, times, exeTime, name, userName);
                 {
                     return;
                 }
-                var flag = await ToServerAppService.UserAccountManager.Login();
-                if (flag)
+                if (await ToServerAppService.UserAccountManager.Login())
                 {
                     // Server login can succeed with an incomplete local profile. Such a profile
                     // stops here with "CheckUserInfoIsNotValid", and IsConnected is left
                     // unchanged.
-                    var flagValid = CheckUserInfoIsValid();
-                    if (!flagValid)
+                    if (!CheckUserInfoIsValid())
                     {
                         ConnectedStatusChanged?.Invoke(null, "CheckUserInfoIsNotValid");
                         return;
