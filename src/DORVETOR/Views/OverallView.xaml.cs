@@ -83,16 +83,16 @@ namespace DORVETOR
                     alartSentFailed = "Sent Email Failed";
                     messageTips?.ChangeLanguage(language);
                     break;
-                // Any other language leaves requestedCulture empty, so no dictionary matches and v
-                // is null for the Remove and Add below.
+                // Any other language leaves requestedCulture empty, so no dictionary matches and
+                // resourceDictionary is null for the Remove and Add below.
                 default:
                     break;
             }
             // The match is on the exact Source string, so these paths must stay identical to the
             // ones in OverallView.xaml.
-            var v = dictionaryList.FirstOrDefault(d => d.Source.OriginalString.Equals(requestedCulture));
-            this.Resources.MergedDictionaries.Remove(v);
-            this.Resources.MergedDictionaries.Add(v);
+            var resourceDictionary = dictionaryList.FirstOrDefault(d => d.Source.OriginalString.Equals(requestedCulture));
+            this.Resources.MergedDictionaries.Remove(resourceDictionary);
+            this.Resources.MergedDictionaries.Add(resourceDictionary);
         }
 
         /// <summary>
@@ -197,15 +197,15 @@ namespace DORVETOR
             // A missing result at any level of the chain yields default(DateTime), so its time
             // compares as the earliest possible.
             var nowtime = DateTime.Now;
-            var brightCheckTime = AppServiceProxy.CurrentMonitorHandler?.CheckOneKeyRunAppService?.LastCheckOneKeyRunQaResultsModel?.Detail?.DoActionTime ?? default(DateTime);
-            var arightTime = AppServiceProxy.CurrentMonitorHandler?.CheckBrightnessAppService?.LastCheckBrightnessQaResultModel?.Detail?.DoActionTime ?? default(DateTime);
+            var oneKeyRunTime = AppServiceProxy.CurrentMonitorHandler?.CheckOneKeyRunAppService?.LastCheckOneKeyRunQaResultsModel?.Detail?.DoActionTime ?? default(DateTime);
+            var brightnessTime = AppServiceProxy.CurrentMonitorHandler?.CheckBrightnessAppService?.LastCheckBrightnessQaResultModel?.Detail?.DoActionTime ?? default(DateTime);
             var gsdfTime = AppServiceProxy.CurrentMonitorHandler?.CheckGsdfAppService?.LastCheckGsdfQaResultModel?.Detail?.DoActionTime ?? default(DateTime);
             var sensorTime = AppServiceProxy.CurrentMonitorHandler?.CheckSensorsAppService?.LastCheckSensorsQaResultsModel?.Detail?.DoActionTime ?? default(DateTime);
             // Each span compares the one-key-run time with the stand-alone check time; a positive
             // span means the one-key run is newer and its sub-result is shown.
-            var brightTimeSpan = brightCheckTime - arightTime;
-            var gsdfTimeSpan = brightCheckTime - gsdfTime;
-            var sensorTimeSpan = brightCheckTime - sensorTime;
+            var brightTimeSpan = oneKeyRunTime - brightnessTime;
+            var gsdfTimeSpan = oneKeyRunTime - gsdfTime;
+            var sensorTimeSpan = oneKeyRunTime - sensorTime;
             // A zero span means both times are equal, which includes both being missing; the days
             // are then shown as 0.
             if (brightTimeSpan.TotalSeconds != 0)
@@ -214,7 +214,7 @@ namespace DORVETOR
                 {
                     CheckOneKeyRunViewModel.CheckBrightnessLastResult = AppServiceProxy.CurrentMonitorHandler?.CheckOneKeyRunAppService?.LastCheckOneKeyRunQaResultsModel?.Detail?.CheckBrightnessResult?.Judgement;
                     //设定时间减去检测出来的时间等于现在过去的时间
-                    TimeSpan pastTime = nowtime - (DateTime)brightCheckTime;
+                    TimeSpan pastTime = nowtime - oneKeyRunTime;
                     CheckOneKeyRunViewModel.CheckBrightnessLastTime = pastTime.Days.ToString();
                 }
                 else
@@ -222,7 +222,7 @@ namespace DORVETOR
                     CheckOneKeyRunViewModel.CheckBrightnessLastResult = AppServiceProxy.CurrentMonitorHandler?.CheckBrightnessAppService?.LastCheckBrightnessQaResultModel?.Detail?.Judgement;
                     // If the stand-alone time is default(DateTime) because only that result is
                     // missing, the one-key run wins, so this branch uses a real time.
-                    TimeSpan pastTime = nowtime - (DateTime)arightTime;
+                    TimeSpan pastTime = nowtime - brightnessTime;
                     CheckOneKeyRunViewModel.CheckBrightnessLastTime = pastTime.Days.ToString();
                 }
             }
@@ -237,13 +237,13 @@ namespace DORVETOR
                 if (gsdfTimeSpan.TotalSeconds > 0)
                 {
                     CheckOneKeyRunViewModel.CheckGsdfLastResult = AppServiceProxy.CurrentMonitorHandler?.CheckOneKeyRunAppService?.LastCheckOneKeyRunQaResultsModel?.Detail?.CheckGsdfResult?.Judgement;
-                    TimeSpan pastTime = nowtime - (DateTime)brightCheckTime;
+                    TimeSpan pastTime = nowtime - oneKeyRunTime;
                     CheckOneKeyRunViewModel.CheckGsdfLastTime = pastTime.Days.ToString();
                 }
                 else
                 {
                     CheckOneKeyRunViewModel.CheckGsdfLastResult = AppServiceProxy.CurrentMonitorHandler?.CheckGsdfAppService?.LastCheckGsdfQaResultModel?.Detail?.Judgement;
-                    TimeSpan pastTime = nowtime - (DateTime)gsdfTime;
+                    TimeSpan pastTime = nowtime - gsdfTime;
                     CheckOneKeyRunViewModel.CheckGsdfLastTime = pastTime.Days.ToString();
                 }
             }
@@ -258,13 +258,13 @@ namespace DORVETOR
                 if (sensorTimeSpan.TotalSeconds > 0)
                 {
                     CheckOneKeyRunViewModel.CheckSensorsLastResult = AppServiceProxy.CurrentMonitorHandler?.CheckOneKeyRunAppService?.LastCheckOneKeyRunQaResultsModel?.Detail?.CheckSensorsResult?.Judgement;
-                    TimeSpan pastTime = nowtime - (DateTime)brightCheckTime;
+                    TimeSpan pastTime = nowtime - oneKeyRunTime;
                     CheckOneKeyRunViewModel.CheckSensorsLastTime = pastTime.Days.ToString();
                 }
                 else
                 {
                     CheckOneKeyRunViewModel.CheckSensorsLastResult = AppServiceProxy.CurrentMonitorHandler?.CheckSensorsAppService?.LastCheckSensorsQaResultsModel?.Detail?.Judgement;
-                    TimeSpan pastTime = nowtime - (DateTime)sensorTime;
+                    TimeSpan pastTime = nowtime - sensorTime;
                     CheckOneKeyRunViewModel.CheckSensorsLastTime = pastTime.Days.ToString();
                 }
             }

@@ -49,7 +49,7 @@ namespace DORVETOR
                 "Contrast-detail \"QUALITY CONTROL\" letters with various contrasts at minimum, midpoint, and maximum pixel values for user-friendly low-contrast detectability at three luminance levels.",
                 "Two vertical bars with continuous pixel value variation for evaluating bit depth and contouring artifacts."
             };
-        bool Result = true;
+        bool allPassed = true;
 
 public Vision(LanguageEnum language)
         {
@@ -64,7 +64,7 @@ public Vision(LanguageEnum language)
             // Cleared before InitPattern so that opening the window twice never leaves a duplicate
             // pattern in the list.
             CheckPatterns?.Clear();
-            Result = true;
+            allPassed = true;
             // Must run before InitPattern, because each area copies the description strings at
             // creation and later language changes do not reach them.
             ChangeLanguage(language);
@@ -126,9 +126,9 @@ public Vision(LanguageEnum language)
             // Removing and re-adding the requested dictionary puts it last, and the last merged
             // dictionary wins on duplicate keys. If the language has no case, requestedCulture
             // stays empty, nothing matches and both calls receive null.
-            var oldResources = languageDictionaries.FirstOrDefault(d => d.Source.OriginalString.Equals(requestedCulture));
-            Resources.MergedDictionaries.Remove(oldResources);
-            Resources.MergedDictionaries.Add(oldResources);
+            var requestedDictionary = languageDictionaries.FirstOrDefault(d => d.Source.OriginalString.Equals(requestedCulture));
+            Resources.MergedDictionaries.Remove(requestedDictionary);
+            Resources.MergedDictionaries.Add(requestedDictionary);
         }
 
         private void InitPattern()
@@ -203,10 +203,10 @@ public Vision(LanguageEnum language)
             Height = checkPattern.PatternHeight;
             // Always 0 because Width and Height were just set to the pattern size, so the
             // highlight sits at the area's raw coordinates.
-            var width = (int)(Width - checkPattern.PatternWidth) / 2;
-            var height = (int)(Height - checkPattern.PatternHeight) / 2;
-            tlabel.Left = width + checkPattern.QaAreas[areaIndex].PointX;
-            tlabel.Top = height + checkPattern.QaAreas[areaIndex].PointY;
+            var offsetLeft = (int)(Width - checkPattern.PatternWidth) / 2;
+            var offsetTop = (int)(Height - checkPattern.PatternHeight) / 2;
+            tlabel.Left = offsetLeft + checkPattern.QaAreas[areaIndex].PointX;
+            tlabel.Top = offsetTop + checkPattern.QaAreas[areaIndex].PointY;
             tlabel.Right = 0;
             tlabel.Bottom = 0;
             lblShowMessage.Margin = tlabel;
@@ -239,8 +239,8 @@ public Vision(LanguageEnum language)
             }
             else
             {
-                tcanvas.Left = (lblShowMessage.Margin.Left + lblShowMessage.Width);
-                tcanvas.Top = (lblShowMessage.Margin.Top + lblShowMessage.Height);
+                tcanvas.Left = lblShowMessage.Margin.Left + lblShowMessage.Width;
+                tcanvas.Top = lblShowMessage.Margin.Top + lblShowMessage.Height;
                 tcanvas.Right = 0;
                 tcanvas.Bottom = 0;
             }
@@ -262,28 +262,27 @@ public Vision(LanguageEnum language)
 
         private void ShowParttern(bool isPassed)
         {
-            // A failure latches: the pattern and the overall Result stay false even if later areas
-            // pass.
+            // A failure latches: the pattern and allPassed stay false even if later areas pass.
             CheckPatterns[_patternIndex].QaAreas[_areaIndex].IsPassed = isPassed;
             if (!isPassed)
             {
                 CheckPatterns[_patternIndex].IsPassed = false;
-                Result = false;
+                allPassed = false;
             }
             // Last area of the last pattern: stamp the time, store the verdict, report Finish,
             // reset to the first area and close.
             if (CheckPatterns.Count == _patternIndex + 1 && CheckPatterns[_patternIndex].QaAreas.Count == _areaIndex + 1)
             {
                 // Both the wrapper and the detail get the same timestamp.
-                CheckVisionResultModel.DoActionTime = ((QaCheckResultBase)CheckVisionResult).DoActionTime = DateTime.Now;
-                CheckVisionResultModel.IsPassed = Result;
+                CheckVisionResultModel.DoActionTime = CheckVisionResult.DoActionTime = DateTime.Now;
+                CheckVisionResultModel.IsPassed = allPassed;
 
-                ((QaCheckResultBase)CheckVisionResult).Judgement = Result ? "Passed" : "Failed";
+                CheckVisionResult.Judgement = allPassed ? "Passed" : "Failed";
                 CheckVisionResult.CheckPatternResults = CheckPatterns;
                 // Reads the judgement again through CheckVisionQaResultsModel, not
                 // CheckVisionResultModel, so the reported value depends on those two referring to
                 // the same detail.
-                CheckVisionStatusChanged?.Invoke(this, new CheckVisionStatus() { Status = "Finish", IsPassed = ((QaCheckResultBase)AppServiceProxy.CurrentMonitorHandler.CheckVisionAppService.CheckVisionQaResultsModel.Detail).Judgement});
+                CheckVisionStatusChanged?.Invoke(this, new CheckVisionStatus() { Status = "Finish", IsPassed = AppServiceProxy.CurrentMonitorHandler.CheckVisionAppService.CheckVisionQaResultsModel.Detail.Judgement});
                 _patternIndex = 0;
                 _areaIndex = 0;
                 imgVision.Source = new BitmapImage(new Uri(CheckPatterns[_patternIndex].PatternPath, UriKind.Relative));
@@ -339,7 +338,6 @@ public Vision(LanguageEnum language)
             Task.Run(() =>
             {
                  WebqaMonitorHelper.SetSerialPortControl(false);
-                return;
             });
         }
     }
