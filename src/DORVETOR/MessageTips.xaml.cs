@@ -17,15 +17,15 @@ namespace DORVETOR
             InitializeComponent();
         }
 
-        public MessageTips(string confictName)
+        public MessageTips(string message)
         {
             InitializeComponent();
-            tb_tips.Text = confictName;
+            tb_tips.Text = message;
         }
 
-        public void FillMessage(string confictName)
+        public void FillMessage(string message)
         {
-            tb_tips.Text = confictName;
+            tb_tips.Text = message;
         }
 
 

@@ -372,8 +372,8 @@ namespace DORVETOR
         /// <summary>
         /// 查看pdf局部信息
         /// </summary>
-        /// <param name="SelectedLine"></param>
-        private bool SaveAsPdf(DataRowView SelectedLine)
+        /// <param name="selectedRow"></param>
+        private bool SaveAsPdf(DataRowView selectedRow)
         {
             try
             {
@@ -382,13 +382,13 @@ namespace DORVETOR
                 // Detail.
                 var currentRecord = new Record
                 {
-                    Name = SelectedLine.Row.ItemArray[1].ToString(),
-                    DisplayName = SelectedLine.Row.ItemArray[2].ToString(),
-                    IsPassed = SelectedLine.Row.ItemArray[6].ToString(),
-                    DoAcitonTime = Convert.ToDateTime(SelectedLine.Row.ItemArray[4]),
-                    ActionType = SelectedLine.Row.ItemArray[5].ToString(),
-                    Sn = SelectedLine.Row.ItemArray[3].ToString(),
-                    Detail = SelectedLine.Row.ItemArray[7].ToString()
+                    Name = selectedRow.Row.ItemArray[1].ToString(),
+                    DisplayName = selectedRow.Row.ItemArray[2].ToString(),
+                    IsPassed = selectedRow.Row.ItemArray[6].ToString(),
+                    DoAcitonTime = Convert.ToDateTime(selectedRow.Row.ItemArray[4]),
+                    ActionType = selectedRow.Row.ItemArray[5].ToString(),
+                    Sn = selectedRow.Row.ItemArray[3].ToString(),
+                    Detail = selectedRow.Row.ItemArray[7].ToString()
                 };
                 // The history manager takes the record, the monitor identity, the user and the
                 // output folder before it exports.

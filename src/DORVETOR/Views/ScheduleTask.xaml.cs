@@ -82,9 +82,9 @@ namespace DORVETOR
                 default:
                     break;
             }
-            var v = dictionaryList.FirstOrDefault(d => d.Source.OriginalString.Equals(requestedCulture));
-            this.Resources.MergedDictionaries.Remove(v);
-            this.Resources.MergedDictionaries.Add(v);
+            var languageDictionary = dictionaryList.FirstOrDefault(d => d.Source.OriginalString.Equals(requestedCulture));
+            this.Resources.MergedDictionaries.Remove(languageDictionary);
+            this.Resources.MergedDictionaries.Add(languageDictionary);
         }
 
         private void Page_Loaded(object sender, RoutedEventArgs e)
@@ -126,15 +126,15 @@ namespace DORVETOR
                         // Only items whose text splits on "--" into at least three parts are
                         // checked; the third part is the start time, as in the name built after a
                         // successful add.
-                        var temp = item.ToString().Split(new string[] { "--" }, StringSplitOptions.None);
-                        if (temp.Length > 2)
+                        var parts = item.ToString().Split(new string[] { "--" }, StringSplitOptions.None);
+                        if (parts.Length > 2)
                         {
-                            DateTime timeTemp = Convert.ToDateTime(temp[2]);
-                            TimeSpan ts1 = Convert.ToDateTime(AppServiceProxy.ScheduleTaskAppService.ScheduleTaskModel.StartTime) - timeTemp;
+                            DateTime listedTime = Convert.ToDateTime(parts[2]);
+                            TimeSpan interval = Convert.ToDateTime(AppServiceProxy.ScheduleTaskAppService.ScheduleTaskModel.StartTime) - listedTime;
                             // Spans under 5 minutes count as a clash, e.g. 10:00 against 10:03
                             // gives 3 minutes and is rejected. Only the time field is compared,
                             // frequency is ignored.
-                            if (Math.Abs(ts1.Minutes) < 5 && ts1.Hours == 0 && ts1.Days == 0)
+                            if (Math.Abs(interval.Minutes) < 5 && interval.Hours == 0 && interval.Days == 0)
                             {
                                 timeState = false;
                             }

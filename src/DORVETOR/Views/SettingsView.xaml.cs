@@ -39,8 +39,8 @@ namespace DORVETOR
             InitializeComponent();
             messageTips = new MessageTips();
             SettingsViewModel = new SettingsViewModel();
-            _keyErrorValueErrorPairs = new Dictionary<string, QaErrorStandard>();
-            _keyCheckValuePairs = new Dictionary<string, QaSensorType>();
+            _errorStandardsByName = new Dictionary<string, QaErrorStandard>();
+            _sensorTypesByName = new Dictionary<string, QaSensorType>();
             DataContext = SettingsViewModel;
         }
 
@@ -156,7 +156,7 @@ namespace DORVETOR
                         // with null names, would make Add throw.
                         string key = item.Name ?? "";
                         cbErrorStandard.Items.Add(key);
-                        _keyErrorValueErrorPairs.Add(key, item);
+                        _errorStandardsByName.Add(key, item);
                     }));
             // The selection is the name string, not the object. If no item matches, the combo
             // shows no selection.
@@ -166,15 +166,15 @@ namespace DORVETOR
                     {
                         string key = item.Name ?? "";
                         cbSensorType.Items.Add(key);
-                        _keyCheckValuePairs.Add(key, item);
+                        _sensorTypesByName.Add(key, item);
                     }));
             cbSensorType.SelectedItem = SettingsAppService.AllSettingsModel.QaStandardSettings.QaSensorType?.Name ?? "";
             // This is set only after the combos and checkboxes are filled.
             IsInitialed = true;
         }
 
-        Dictionary<string, QaErrorStandard> _keyErrorValueErrorPairs;
-        Dictionary<string, QaSensorType> _keyCheckValuePairs;
+        Dictionary<string, QaErrorStandard> _errorStandardsByName;
+        Dictionary<string, QaSensorType> _sensorTypesByName;
 
         /// <summary>
         /// This checks the fields in screen order and stops at the first bad one, showing a single
@@ -183,10 +183,10 @@ namespace DORVETOR
         /// </summary>
         private void CheckSave()
         {
-            string IP = txtIpAddress.Text.ToString().Trim();
+            string ipAddress = txtIpAddress.Text.ToString().Trim();
             // The address is accepted if it is "localhost" or matches IPRegex or NameRegex, which
             // are statically imported. Surrounding spaces are trimmed before the test.
-            if (!IP.Equals("localhost") && !IPRegex.IsMatch(IP) && !NameRegex.IsMatch(IP))
+            if (!ipAddress.Equals("localhost") && !IPRegex.IsMatch(ipAddress) && !NameRegex.IsMatch(ipAddress))
             {
                 messageTips.FillMessage(alartSubmitMessage + "\n" + alartCanIp);
                 messageTips.ShowDialog();
@@ -335,8 +335,8 @@ namespace DORVETOR
 
                     // If no item is selected or no key matches, FirstOrDefault returns a default
                     // pair, so the stored standard becomes null and no exception is raised.
-                    SettingsAppService.AllSettingsModel.QaStandardSettings.QaErrorStandard = _keyErrorValueErrorPairs.Where(s => s.Key == cbErrorStandard.SelectedItem?.ToString()).FirstOrDefault().Value;
-                    SettingsAppService.AllSettingsModel.QaStandardSettings.QaSensorType = _keyCheckValuePairs.Where(s => s.Key == cbSensorType.SelectedItem?.ToString()).FirstOrDefault().Value;
+                    SettingsAppService.AllSettingsModel.QaStandardSettings.QaErrorStandard = _errorStandardsByName.Where(s => s.Key == cbErrorStandard.SelectedItem?.ToString()).FirstOrDefault().Value;
+                    SettingsAppService.AllSettingsModel.QaStandardSettings.QaSensorType = _sensorTypesByName.Where(s => s.Key == cbSensorType.SelectedItem?.ToString()).FirstOrDefault().Value;
                     SettingsAppService.AllSettingsModel.EmailNotifierSettings.IsPassedSendMail = cbbIsPassedSendEmail.IsChecked.Value;
                     SettingsAppService.AllSettingsModel.EmailNotifierSettings.IsFailedSendMail = cbbIsFailedSendEmail.IsChecked.Value;
                     // Auto save is stored as the checkbox shows; either e-mail option has checked it
