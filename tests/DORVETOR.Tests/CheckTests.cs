@@ -54,7 +54,7 @@ namespace DORVETOR.Tests
                 },
                 MonitorHandler = new SOLVORIO.WEBQA.Client.Models.Monitors.MonitorHandler { ActionRule = ActionRule.Monitor, MonitorApi = monitorApi },
             };
-            SensorAppService.SetDefultSeonsr(sensor);
+            SensorAppService.SetDefaultSensor(sensor);
             var handler = new MonitorAppService(null, store).SetOnlienMonitors(monitor).Single();
             var standard = new SettingsAppService(store).AllSettingsModel.QaStandardSettings.QaErrorStandard;
             handler.CheckBrightnessAppService.CheckBrightnessManager.QaErrorStandard = standard;

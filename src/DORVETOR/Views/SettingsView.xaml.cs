@@ -351,7 +351,7 @@ namespace DORVETOR
                     // exactly, including case. A null or unknown name throws here after both
                     // services have already saved, so the sensor and error standard are never
                     // pushed to the handlers.
-                    SensorAppService.SetDefultSeonsr((SensorHelper.SensorType)Enum.Parse(typeof(SensorHelper.SensorType), cbSensorType.SelectedItem?.ToString()));
+                    SensorAppService.SetDefaultSensor((SensorHelper.SensorType)Enum.Parse(typeof(SensorHelper.SensorType), cbSensorType.SelectedItem?.ToString()));
                     // Each monitor handler gets the same selected sensor in all six of its
                     // managers.
                     AppServiceProxy.MonitorHandlers.ForEach(m => m.CheckBrightnessAppService.CheckBrightnessManager.SensorHelper = SensorAppService.SelectedSensor);

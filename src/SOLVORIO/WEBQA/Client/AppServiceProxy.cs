@@ -215,7 +215,7 @@ namespace SOLVORIO.WEBQA.Client
             }
 
             // Initialization sensor type
-            SensorAppService.SetDefultSeonsr((Infrastructure.SensorHelper.SensorType)Enum.Parse(
+            SensorAppService.SetDefaultSensor((Infrastructure.SensorHelper.SensorType)Enum.Parse(
                 typeof(Infrastructure.SensorHelper.SensorType), SettingsAppService.AllSettingsModel.QaStandardSettings.QaSensorType?.Name));
             // Binding Monitor To MonitorHandler eg. CheckUniformityAppService.CheckUniformityManager
             _monitorAppService.SetOnlienMonitors(monitor);
@@ -235,7 +235,7 @@ namespace SOLVORIO.WEBQA.Client
 
             // Export sensor type
             MonitorHandlers?.ForEach(m => m.CheckBrightnessAppService.CheckBrightnessManager.SensorHelper = SensorAppService.SelectedSensor);
-            // All managers share the sensor picked by SetDefultSeonsr above. Because this is read
+            // All managers share the sensor picked by SetDefaultSensor above. Because this is read
             // once at refresh time, choosing another sensor later does not reach these managers
             // through this method.
             MonitorHandlers?.ForEach(m => m.CheckGsdfAppService.CheckGsdfManager.SensorHelper = SensorAppService.SelectedSensor);

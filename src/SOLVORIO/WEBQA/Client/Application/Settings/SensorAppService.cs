@@ -10,7 +10,7 @@ namespace SOLVORIO.WEBQA.Client.Application.Settings
     {
         public static Sensor SelectedSensor { get; private set; }
 
-        public static void SetDefultSeonsr(SensorHelper.SensorType sensorType)
+        public static void SetDefaultSensor(SensorHelper.SensorType sensorType)
         {
             SelectedSensor = new Sensor(sensorType);
         }
