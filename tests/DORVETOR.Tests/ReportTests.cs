@@ -44,7 +44,7 @@ namespace DORVETOR.Tests
                 Detail = JsonConvert.SerializeObject(detail)
             };
 
-            Assert.Equal(Status.Ok, history.ExportPdfReport());
+            Assert.Equal(Status.Succeed, history.ExportPdfReport());
             Assert.Equal("20240102-03.04.05_MON1_SN42_CheckGsdf_Failed.PDF", history.HistoryManager.ReportName);
             Assert.Equal(Path.Combine(folder, "Reports", history.HistoryManager.ReportName), history.HistoryManager.ReportFileFullName);
             var text = PageContent(history.HistoryManager.ReportFileFullName);
@@ -55,7 +55,7 @@ namespace DORVETOR.Tests
             Assert.Contains(" Do", text);
             record.ActionType = "CheckOneKeyRun";
             record.Detail = JsonConvert.SerializeObject(new CheckOneKeyRunResult { Judgement = "Failed" });
-            Assert.Equal(Status.Ok, history.ExportPdfReport());
+            Assert.Equal(Status.Succeed, history.ExportPdfReport());
             Assert.DoesNotContain(" Do", PageContent(history.HistoryManager.ReportFileFullName));
         }
 

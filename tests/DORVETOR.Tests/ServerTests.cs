@@ -45,7 +45,7 @@ namespace DORVETOR.Tests
 
             Assert.True(await toServer.UserAccountManager.Login());
             Assert.NotNull(toServer.UserAccountManager.CurrentOrganizationUnitId);
-            Assert.Equal(Status.Ok, await connect.TestConnect());
+            Assert.Equal(Status.Succeed, await connect.TestConnect());
             Assert.True(await toServer.ToServerManager.Login(LoginOf(user, monitor)));
             Assert.True(await toServer.UserAccountManager.CreateOrEdit(user));
             await toServer.MonitorInformationManager.CreatOrEdit(toServer.UserAccountManager.CurrentOrganizationUnitId, user.Id, monitor);
@@ -121,7 +121,7 @@ namespace DORVETOR.Tests
         {
             var (connect, toServer) = Connect(new WEBQADAL(Path.GetTempFileName()), WebqaServer.FreePort());
 
-            Assert.NotEqual(Status.Ok, await connect.TestConnect());
+            Assert.NotEqual(Status.Succeed, await connect.TestConnect());
             Assert.False(await toServer.UserAccountManager.Login());
             Assert.False(await toServer.ToServerManager.Login(new UserLoginDto { UserName = "Fay", OrganizationName = "Lab" }));
             await Assert.ThrowsAsync<WebException>(() => toServer.ScheduleTaskManager.GetAll());

@@ -400,7 +400,7 @@ namespace DORVETOR
                 };
                 AppServiceProxy.HistoryService.HistoryManager.User = AppServiceProxy.UserAppService.UserInformationModel;
                 AppServiceProxy.HistoryService.HistoryManager.ReportPath = AppServiceProxy.SettingsAppService.AllSettingsModel.HistorySaveSettings.Path;
-                if (AppServiceProxy.HistoryService.ExportPdfReport() == SOLVORIO.WEBQA.Client.Models.Status.Success)
+                if (AppServiceProxy.HistoryService.ExportPdfReport() == SOLVORIO.WEBQA.Client.Models.Status.Succeed)
                 {
                     return true;
                 }

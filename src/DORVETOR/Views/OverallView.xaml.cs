@@ -122,7 +122,7 @@ namespace DORVETOR
                 AppServiceProxy.HistoryService.HistoryManager.Record = record;
                 try
                 {
-                    if (AppServiceProxy.HistoryService.ExportPdfReport() == Status.Ok)
+                    if (AppServiceProxy.HistoryService.ExportPdfReport() == Status.Succeed)
                     {
                         return true;
                     }

@@ -182,9 +182,9 @@ namespace DORVETOR
 
                     try
                     {
-                        // Any status other than Successed counts as a failure. No dialog is shown
+                        // Any status other than Succeed counts as a failure. No dialog is shown
                         // here in that case; the caller reports it.
-                        if (AppServiceProxy.HistoryService.ExportPdfReport() == Status.Successed)
+                        if (AppServiceProxy.HistoryService.ExportPdfReport() == Status.Succeed)
                         {
                             return true;
                         }
@@ -244,7 +244,7 @@ namespace DORVETOR
 
                     try
                     {
-                        if (AppServiceProxy.HistoryService.ExportPdfReport() == Status.Successed)
+                        if (AppServiceProxy.HistoryService.ExportPdfReport() == Status.Succeed)
                         {
                             return true;
                         }
@@ -301,7 +301,7 @@ namespace DORVETOR
 
                     try
                     {
-                        if (AppServiceProxy.HistoryService.ExportPdfReport() == Status.Successed)
+                        if (AppServiceProxy.HistoryService.ExportPdfReport() == Status.Succeed)
                         {
                             return true;
                         }
@@ -358,7 +358,7 @@ namespace DORVETOR
 
                     try
                     {
-                        if (AppServiceProxy.HistoryService.ExportPdfReport() == Status.Successed)
+                        if (AppServiceProxy.HistoryService.ExportPdfReport() == Status.Succeed)
                         {
                             return true;
                         }
@@ -419,7 +419,7 @@ namespace DORVETOR
 
                         try
                         {
-                            if (AppServiceProxy.HistoryService.ExportPdfReport() == Status.Successed)
+                            if (AppServiceProxy.HistoryService.ExportPdfReport() == Status.Succeed)
                             {
                                 return true;
                             }
@@ -481,7 +481,7 @@ namespace DORVETOR
 
                     try
                     {
-                        if (AppServiceProxy.HistoryService.ExportPdfReport() == Status.Successed)
+                        if (AppServiceProxy.HistoryService.ExportPdfReport() == Status.Succeed)
                         {
                             return true;
                         }

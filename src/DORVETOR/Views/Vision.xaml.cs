@@ -319,7 +319,7 @@ public Vision(LanguageEnum language)
         {
             // Upload happens only after a successful local save.
             var status = AppServiceProxy.CurrentMonitorHandler.CheckVisionAppService.SaveRecord();
-            if (status == SOLVORIO.WEBQA.Client.Models.Status.Success)
+            if (status == SOLVORIO.WEBQA.Client.Models.Status.Succeed)
             {
                 AppServiceProxy.PostRecordToServer(AppServiceProxy.CurrentMonitorHandler.CheckVisionAppService.Record);
             }

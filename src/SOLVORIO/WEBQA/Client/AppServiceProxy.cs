@@ -1843,7 +1843,7 @@ result, times, exeTime, name, userName);
                         return;
                     }
 
-                    if (await ConnectToServerService.TestConnect() == Models.Status.Ok)
+                    if (await ConnectToServerService.TestConnect() == Models.Status.Succeed)
                     {
                         ConnectedStatusChanged?.Invoke(null, "WebSocetConnected");
                         UserLoginDto userLoginDto = new UserLoginDto()

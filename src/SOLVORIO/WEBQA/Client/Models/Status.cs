@@ -1,14 +1,11 @@
 namespace SOLVORIO.WEBQA.Client.Models
 {
     /// <summary>
-    /// Result of a save or export. Success, Succeed and Successed are other spellings of Ok.
+    /// Result of a save or export.
     /// </summary>
     public enum Status
     {
-        Ok,
-        Success = Ok,
-        Succeed = Ok,
-        Successed = Ok,
+        Succeed,
         Failed
     }
 }

@@ -53,7 +53,7 @@ namespace SOLVORIO.WEBQA.Client.Application.ConnectToServer
                 {
                     await socket.ConnectAsync(_client.SocketUri, timeout.Token).ConfigureAwait(false);
                     await socket.CloseAsync(WebSocketCloseStatus.NormalClosure, null, timeout.Token).ConfigureAwait(false);
-                    return Models.Status.Ok;
+                    return Models.Status.Succeed;
                 }
             }
             catch (Exception ex)

@@ -107,7 +107,7 @@ namespace SOLVORIO.WEBQA.Client.Application.History
             File.WriteAllBytes(fullName, output.ToArray());
             ReportName = fileName;
             ReportFileFullName = fullName;
-            return Status.Ok;
+            return Status.Succeed;
         }
 
         /// <summary>

@@ -79,7 +79,7 @@ namespace SOLVORIO.WEBQA.Client.Application.QaBusiness
                 Detail = JsonHelper.SerializeObject(result.Detail),
             };
             _store.AddRecord(Record);
-            return Status.Ok;
+            return Status.Succeed;
         }
 
         protected CancellationToken Begin(CancellationToken token)
