@@ -66,7 +66,7 @@ namespace DORVETOR
             string requestedCulture = String.Empty;
             switch (language)
             {
-                case LanguageEnum.CN:
+                case LanguageEnum.Chinese:
                     {
                         messageTips?.ChangeLanguage(language);
                         requestedCulture = @"Resources\Styles\StringResource.zh-CN.xaml";
@@ -88,7 +88,7 @@ namespace DORVETOR
                         alartWebsocketConnectFailed = "无法通过Websocket连接至服务器";
                     }
                     break;
-                case LanguageEnum.Other:
+                case LanguageEnum.English:
                     {
                         messageTips?.ChangeLanguage(language);
                         requestedCulture = @"Resources\Styles\StringResource.en-US.xaml";
@@ -191,7 +191,7 @@ namespace DORVETOR
         /// </summary>
         private int MasLength = 20;
 
-        private LanguageEnum _language = LanguageEnum.Other;
+        private LanguageEnum _language = LanguageEnum.English;
 
         private QA()
         {

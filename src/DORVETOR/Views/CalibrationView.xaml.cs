@@ -53,13 +53,13 @@ namespace DORVETOR
             var requestedCulture = string.Empty;
             switch (language) //切换主窗口语言模板
             {
-                case LanguageEnum.cn:
-                    messageTips?.ChangeLanguage(LanguageEnum.cn);
+                case LanguageEnum.Chinese:
+                    messageTips?.ChangeLanguage(LanguageEnum.Chinese);
                     requestedCulture = @"..\Resources\Styles\StringResource.zh-CN.xaml";
                     alartmessage = "该功能仅对病理显示器开放";
                     break;
-                case LanguageEnum.en:
-                    messageTips?.ChangeLanguage(LanguageEnum.en);
+                case LanguageEnum.English:
+                    messageTips?.ChangeLanguage(LanguageEnum.English);
                     requestedCulture = @"..\Resources\Styles\StringResource.en-US.xaml";
                     alartmessage = "This function is only open to the pathology display";
                     break;

@@ -118,7 +118,7 @@ namespace DORVETOR
             var requestedCulture = string.Empty;
             switch (language) //切换主窗口语言模板
             {
-                case LanguageEnum.cn:
+                case LanguageEnum.Chinese:
                     requestedCulture = @"..\Resources\Styles\StringResource.zh-CN.xaml";
                     // The localized arrays must keep the same length and order as the English
                     // ones, because searches go by index, not by text.
@@ -126,7 +126,7 @@ namespace DORVETOR
                     _selectType = new string[] { "全部", "一键自检", "亮度", "符合性", "传感器", "视觉", "均匀性", "色彩空间" };
                     _selectJudgement = new string[] { "全部", "通过", "失败" };
                     break;
-                case LanguageEnum.en:
+                case LanguageEnum.English:
                     requestedCulture = @"..\Resources\Styles\StringResource.en-US.xaml";
                     _selectTime = new string[] { "All Dates", "LastWeek", "LastMonth", "LastThreeMonths", "LastSixMonths", "LastYear" };
                     _selectType = new string[] {"All", "CheckOneKeyRun", "CheckBrightness", "CheckGsdf", "CheckSensors", "CheckVision", "CheckUniformity", "CheckColorSpace" };
@@ -180,14 +180,14 @@ namespace DORVETOR
 
             switch (language) //切换dataGrid 语言
             {
-                case LanguageEnum.cn:
+                case LanguageEnum.Chinese:
                     HTime.Header = "日期";
                     HMonitor.Header = "显示器名称";
                     HSN.Header = "序列号";
                     HTask.Header = "任务类型";
                     HJudge.Header = "是否通过";
                     break;
-                case LanguageEnum.en:
+                case LanguageEnum.English:
                     HTime.Header = "Date Time";
                     HMonitor.Header = "Monitor Name";
                     HSN.Header = "Serial Number";

@@ -65,7 +65,7 @@ namespace DORVETOR
 
             switch (language)
             {
-                case LanguageEnum.zhCN:
+                case LanguageEnum.Chinese:
                     // The dialog keeps its own texts, so it is switched along with the page. The
                     // null check covers calls made before the constructor has created it.
                     messageTips?.ChangeLanguage(language);
@@ -77,7 +77,7 @@ namespace DORVETOR
                     this.alartReportSuccess = "报告导出成功，您可在设定好的文件路径中查看";
                     this.alartReportFailed = "报告保存失败，请确保检验操作已完成并且保存文件路径正确";
                     break;
-                case LanguageEnum.enUS:
+                case LanguageEnum.English:
                     messageTips?.ChangeLanguage(language);
                     requestedCulture = $@"..\Resources\Styles\StringResource.en-US.xaml";
                     this.alartSaveReport = "Save report failed, check that save report path is writable";

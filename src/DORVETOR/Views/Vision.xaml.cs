@@ -98,7 +98,7 @@ public Vision(LanguageEnum language)
             string requestedCulture = string.Empty;
             switch (language)
             {
-                case LanguageEnum.中文简体:
+                case LanguageEnum.Chinese:
                     messageTips?.ChangeLanguage(language);
                     requestedCulture = @"..\Resources\Styles\StringResource.zh-CN.xaml";
 
