@@ -183,7 +183,7 @@ namespace DORVETOR
         /// </summary>
         private void CheckSave()
         {
-            string ipAddress = txtIpAddress.Text.ToString().Trim();
+            string ipAddress = txtIpAddress.Text.Trim();
             // The address is accepted if it is "localhost" or matches IPRegex or NameRegex, which
             // are statically imported. Surrounding spaces are trimmed before the test.
             if (!ipAddress.Equals("localhost") && !IPRegex.IsMatch(ipAddress) && !NameRegex.IsMatch(ipAddress))
@@ -194,7 +194,7 @@ namespace DORVETOR
                 return;
             }
 
-            var hospital = tbxHospital.Text.ToString().Trim();
+            var hospital = tbxHospital.Text.Trim();
             // An empty or whitespace-only field skips the length check, so blank optional fields
             // always pass.
             if (!string.IsNullOrEmpty(hospital))
@@ -208,7 +208,7 @@ namespace DORVETOR
                 }
             }
 
-            var department = tbxDepartment.Text.ToString().Trim();
+            var department = tbxDepartment.Text.Trim();
             if (!string.IsNullOrEmpty(department))
             {
                 if (department.Length < NumberOfDepartment.Minimum || department.Length > NumberOfDepartment.Maximum)
@@ -220,7 +220,7 @@ namespace DORVETOR
                 }
             }
 
-            var userCode = tbxUserCode.Text.ToString().Trim();
+            var userCode = tbxUserCode.Text.Trim();
             if (!string.IsNullOrEmpty(userCode))
             {
                 if (userCode.Length < NumberOfPostcode.Minimum || userCode.Length > NumberOfPostcode.Maximum)
@@ -232,7 +232,7 @@ namespace DORVETOR
                 }
             }
 
-            var userName = tbxUserName.Text.ToString().Trim();
+            var userName = tbxUserName.Text.Trim();
             if (!string.IsNullOrEmpty(userName))
             {
                 if (userName.Length < NumberOfUserName.Minimum || userName.Length > NumberOfUserName.Maximum)
@@ -244,7 +244,7 @@ namespace DORVETOR
                 }
             }
 
-            var userAddr = tbxUserAddr.Text.ToString().Trim();
+            var userAddr = tbxUserAddr.Text.Trim();
             if (!string.IsNullOrEmpty(userAddr))
             {
                 if (userAddr.Length < NumberOfUserAddress.Minimum || userAddr.Length > NumberOfUserAddress.Maximum)
@@ -256,7 +256,7 @@ namespace DORVETOR
                 }
             }
 
-            var userPhone = tbxUserPhone.Text.ToString().Trim();
+            var userPhone = tbxUserPhone.Text.Trim();
             if (!string.IsNullOrEmpty(userPhone))
             {
                 if (userPhone.Length < NumberOfUserPhone.Minimum || userPhone.Length > NumberOfUserPhone.Maximum)
@@ -268,7 +268,7 @@ namespace DORVETOR
                 }
             }
 
-            var userEmail = tbxUserEmail.Text.ToString().Trim();
+            var userEmail = tbxUserEmail.Text.Trim();
             if (!string.IsNullOrEmpty(userEmail))
             {
                 if (userEmail.Length < NumberOfUserEmail.Minimum || userEmail.Length > NumberOfUserEmail.Maximum)
