@@ -20,7 +20,7 @@ namespace DORVETOR
         public SingleViewModel SingleViewModel { get; set; }
 
         /// <summary>
-        /// These English texts are the startup defaults and match the enUS branch of
+        /// These English texts are the startup defaults and match the English branch of
         /// ChangeLanguage. Keep the two in step.
         /// </summary>
         private string alartSaveReport = "Save report failed, check that save report path is writable";

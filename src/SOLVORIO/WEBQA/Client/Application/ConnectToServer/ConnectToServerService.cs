@@ -42,7 +42,7 @@ namespace SOLVORIO.WEBQA.Client.Application.ConnectToServer
         }
 
         /// <summary>
-        /// Ok when the server's websocket accepts a connection (closed again at once) within a few seconds.
+        /// Succeed when the server's websocket accepts a connection (closed again at once) within a few seconds.
         /// </summary>
         public async Task<Models.Status> TestConnect()
         {
